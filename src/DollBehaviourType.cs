@@ -1,0 +1,7 @@
+public enum DollBehaviourType
+{
+    Relax,
+    Defence,
+    Fly,
+    OnVehicle
+}

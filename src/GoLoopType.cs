@@ -1,0 +1,8 @@
+/// <summary>
+/// lets you define how looping should work
+/// </summary>
+public enum GoLoopType
+{
+	RestartFromBeginning,
+	PingPong
+}

@@ -1,0 +1,4 @@
+public interface IClickPerformable
+{
+	void PerformElementClick(ScrollElement element);
+}

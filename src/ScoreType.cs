@@ -1,0 +1,9 @@
+public enum ScoreType
+{
+	Regular,
+	BoneBreak,
+	Dismembered,
+	VehicleBreak,
+	Air,
+	Flip
+}

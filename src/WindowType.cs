@@ -1,0 +1,6 @@
+public enum WindowType
+{
+    Props,
+    Vehicles,
+    Doll
+}
