@@ -354,6 +354,10 @@ public static class App
 		}
 		#endregion
 
+		foreach (var replayName in ReplaySystem.ReplayManager.LoadReplaysNames ())
+			AddReplayData (replayName, ReplaySystem.ReplayManager.LoadReplayAdditionalData<DismountData> (replayName));
+		SortReplaysData ();
+
 		PlayerPrefs.Save ();
 		Resources.UnloadUnusedAssets ();
 

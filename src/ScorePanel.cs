@@ -37,6 +37,10 @@ public class ScorePanel : MonoBehaviour
 
     private ScoreElement _last;
 
+    private string _lastDesc;
+
+    private int _lastAmount;
+
     /// <summary>
     /// A field initializer runs when the component is created, so this label is looked up once,
     /// while SetBestScore and ClearScore look theirs up on each call.
@@ -115,6 +119,22 @@ public class ScorePanel : MonoBehaviour
                 App.UserData.GoalValue.Add(amount);
             }
         }
+
+        if (!withElement)
+            return;
+
+        // While the last popup lives, points with its description are summed into it.
+        if (_last != null && _lastDesc == desc)
+        {
+            amount += _lastAmount;
+            Destroy(_last.gameObject);
+        }
+
+        _last = Instantiate(_scoreElementPrefab);
+        _last.RectTransform.SetParent(_scoreElementsTransform, false);
+        _last.Init((desc != null ? desc + " " : "") + "+" + amount, _elementFadeInTime, _elementDuration, _elementFadeOutTime);
+        _lastDesc = desc;
+        _lastAmount = amount;
     }
 
     /// <summary>
