@@ -98,8 +98,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             AddForce(transform.TransformDirection(force), mode);
@@ -271,7 +269,6 @@ namespace UnityEngine
         public float distance { get { return m_Distance; } }
         public Collider collider { get { return m_Collider; } }
         public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
     }
 
     public static partial class Physics
@@ -285,6 +282,7 @@ namespace UnityEngine
         const float BounceSpeed = 1f;
         const float Friction = 0.6f;
         const float RollingResistance = 0.02f;
+        const int SolverIterations = 8;
 
         static Dictionary<long, Touch> s_Touching = new Dictionary<long, Touch>();
 
@@ -385,8 +383,10 @@ namespace UnityEngine
             foreach (var joint in joints)
             {
                 var hinge = joint as HingeJoint;
+                if (hinge == null || !hinge.useMotor) continue;
+                var own = hinge.GetComponent<Rigidbody>();
                 Body body;
-                if (hinge == null || !hinge.useMotor || !bodyOf.TryGetValue(hinge.GetComponent<Rigidbody>() ?? new Rigidbody(), out body) || body.invI == 0f) continue;
+                if (own == null || !bodyOf.TryGetValue(own, out body) || body.invI == 0f) continue;
                 float sign = hinge.AxisSign;
                 var connected = hinge.connectedBody;
                 float other = connected != null && bodyOf.ContainsKey(connected) ? connected.m_AngularVelocity.z : 0f;
@@ -396,10 +396,11 @@ namespace UnityEngine
             }
             foreach (var body in bodies) Constrain(body);
 
-            // contacts at the present poses: impulses, push out, note the touches
+            // contacts at the present poses: note the touches, push out, then solve the impulses
             var touching = new Dictionary<long, Touch>();
             var enters = new List<Touch>();
             var points = new List<Vector2>();
+            var solver = new List<Point>();
             for (int i = 0; i < shapes.Count; i++)
             {
                 var a = shapes[i];
@@ -413,13 +414,16 @@ namespace UnityEngine
                     points.Clear();
                     Vector2 n; float depth;
                     if (!Collide(a, b, out n, out depth, points)) continue;
-                    var touch = Resolve(a, b, n, depth, points);
+                    var touch = Prepare(a, b, n, depth, points, dt, solver);
                     long key = PairKey(a.collider, b.collider);
                     if (touching.ContainsKey(key)) continue;
                     touching[key] = touch;
                     if (!s_Touching.ContainsKey(key)) enters.Add(touch);
                 }
             }
+
+            Solve(solver);
+            foreach (var body in bodies) Constrain(body);
 
             // move
             foreach (var body in bodies)
@@ -471,45 +475,29 @@ namespace UnityEngine
             if (rb.m_AngularVelocity.sqrMagnitude > most * most) rb.m_AngularVelocity = rb.m_AngularVelocity.normalized * most;
         }
 
-        static Touch Resolve(Shape a, Shape b, Vector2 n, float depth, List<Vector2> points)
+        // Notes the touch, pushes the bodies apart and sets up one solver point per contact point.
+        static Touch Prepare(Shape a, Shape b, Vector2 n, float depth, List<Vector2> points, float dt, List<Point> solver)
         {
             Body A = a.body, B = b.body;
-            var p = Vector2.zero;
-            foreach (var q in points) p += q;
-            p /= points.Count;
-            Vector2 rA = p - A.com, rB = B != null ? p - B.com : Vector2.zero;
             var touch = new Touch
             {
                 a = a.collider, b = b.collider, bodyA = a.rb, bodyB = b.rb, normal = n,
                 relativeVelocity = A.rb.m_Velocity - (B != null ? B.rb.m_Velocity : Vector3.zero),
                 points = new Vector3[points.Count]
             };
-            for (int i = 0; i < points.Count; i++) touch.points[i] = new Vector3(points[i].x, points[i].y, a.z);
-
-            var vrel = VelocityAt(A, rA) - VelocityAt(B, rB);
-            float vn = Vector2.Dot(vrel, n);
-            if (vn < 0f)
+            var tangent = new Vector2(-n.y, n.x);
+            for (int i = 0; i < points.Count; i++)
             {
-                float e = -vn > BounceSpeed ? Restitution : 0f;
-                float kn = Mass(A, rA, n) + Mass(B, rB, n);
-                if (kn > 0f)
-                {
-                    float jn = -(1f + e) * vn / kn;
-                    Apply(A, n * jn, rA); Apply(B, n * -jn, rB);
-                    vrel = VelocityAt(A, rA) - VelocityAt(B, rB);
-                    var tangent = vrel - n * Vector2.Dot(vrel, n);
-                    if (tangent.sqrMagnitude > 1e-12f)
-                    {
-                        tangent = tangent.normalized;
-                        float kt = Mass(A, rA, tangent) + Mass(B, rB, tangent);
-                        float jt = Mathf.Clamp(-Vector2.Dot(vrel, tangent) / kt, -Friction * jn, Friction * jn);
-                        Apply(A, tangent * jt, rA); Apply(B, tangent * -jt, rB);
-                    }
-                }
-                if (!a.box) A.rb.m_AngularVelocity.z *= 1f - RollingResistance;
-                if (B != null && !b.box) B.rb.m_AngularVelocity.z *= 1f - RollingResistance;
-                Constrain(A);
-                if (B != null) Constrain(B);
+                touch.points[i] = new Vector3(points[i].x, points[i].y, a.z);
+                var point = new Point { A = A, B = B, n = n, t = tangent, rA = points[i] - A.com, rB = B != null ? points[i] - B.com : Vector2.zero };
+                point.kn = Mass(A, point.rA, n) + Mass(B, point.rB, n);
+                point.kt = Mass(A, point.rA, tangent) + Mass(B, point.rB, tangent);
+                if (point.kn <= 0f) continue;
+                float vn = Vector2.Dot(VelocityAt(A, point.rA) - VelocityAt(B, point.rB), n);
+                // Not yet touching: let it close the gap this step. Touching: stop it, or bounce a hard hit.
+                point.target = depth < 0f ? depth / dt : vn < -BounceSpeed ? -Restitution * vn : 0f;
+                point.rolling = !a.box || (B != null && !b.box);
+                solver.Add(point);
             }
 
             float push = depth - Slop;
@@ -525,6 +513,32 @@ namespace UnityEngine
                 }
             }
             return touch;
+        }
+
+        // Sequential impulses: the normal impulse of each point only pushes, friction is bounded by it.
+        static void Solve(List<Point> solver)
+        {
+            for (int iteration = 0; iteration < SolverIterations; iteration++)
+                foreach (var p in solver)
+                {
+                    float vn = Vector2.Dot(VelocityAt(p.A, p.rA) - VelocityAt(p.B, p.rB), p.n);
+                    float jn = Math.Max(p.jn + (p.target - vn) / p.kn, 0f);
+                    float dj = jn - p.jn;
+                    p.jn = jn;
+                    Apply(p.A, p.n * dj, p.rA); Apply(p.B, p.n * -dj, p.rB);
+                    if (p.kt <= 0f) continue;
+                    float vt = Vector2.Dot(VelocityAt(p.A, p.rA) - VelocityAt(p.B, p.rB), p.t);
+                    float jt = Mathf.Clamp(p.jt - vt / p.kt, -Friction * p.jn, Friction * p.jn);
+                    dj = jt - p.jt;
+                    p.jt = jt;
+                    Apply(p.A, p.t * dj, p.rA); Apply(p.B, p.t * -dj, p.rB);
+                }
+            foreach (var p in solver)
+            {
+                if (p.jn <= 0f || !p.rolling) continue;
+                p.A.rb.m_AngularVelocity.z *= 1f - RollingResistance;
+                if (p.B != null) p.B.rb.m_AngularVelocity.z *= 1f - RollingResistance;
+            }
         }
 
         static Vector2 VelocityAt(Body body, Vector2 r)
@@ -800,6 +814,14 @@ namespace UnityEngine
             public readonly List<Shape> shapes = new List<Shape>();
             public Vector2 com;
             public float invM, invI;
+        }
+
+        sealed class Point
+        {
+            public Body A, B;
+            public Vector2 n, t, rA, rB;
+            public float kn, kt, target, jn, jt;
+            public bool rolling;
         }
 
         sealed class Touch
