@@ -1,9 +1,9 @@
 /*
  * Keeps a fast body from passing through things between two physics steps. Each step it compares
- * the body's position with the one a step before. When the body moved farther than its collider
- * is thick, it casts a ray along that path, and if the ray meets a collider that does not move, it
- * puts the body back just short of the hit, so the next step sees the contact. DollPart turns it
- * off when the part tears off.
+ * the body's position with the one a step before. When the body moved farther than half its
+ * collider's thickness, it casts a ray along that path, and if the ray meets a collider that does
+ * not move, it puts the body back just short of the hit, so the next step sees the contact.
+ * DollPart turns it off when the part tears off.
  */
 using UnityEngine;
 

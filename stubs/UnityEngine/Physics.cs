@@ -278,6 +278,7 @@ namespace UnityEngine
         const float Margin = 0.02f;           // shapes this close still touch
         const float Slop = 0.005f;            // penetration left in place, so resting contacts persist
         const float MaxBodyPush = 0.2f;       // most two bodies are pushed apart in one step
+        const float BodyPushShare = 0.5f;     // part of their overlap two bodies undo in one step
         const float Restitution = 0.2f;       // bounce of hits faster than BounceSpeed
         const float BounceSpeed = 1f;
         const float Friction = 0.6f;
@@ -327,6 +328,13 @@ namespace UnityEngine
         }
 
         // ---- the step ----
+
+        // Each fixed step: forces, gravity, drag and hinge motors change the velocities of the moving bodies
+        // (not kinematic, object active). Contacts at the present poses push a moving body out of what it
+        // touches (wholly out of colliders that don't move, part of the way for two moving bodies), and
+        // impulses stop it along each contact point (bounce 0.2 for hits faster than 1 m/s, friction 0.6).
+        // Then the bodies move and turn about their centers of mass, OnCollisionExit and OnCollisionEnter go
+        // out, and joints whose body was hit too hard break. Bodies joined by a joint don't collide.
 
         internal static void Simulate(float dt)
         {
@@ -400,6 +408,7 @@ namespace UnityEngine
             var touching = new Dictionary<long, Touch>();
             var enters = new List<Touch>();
             var points = new List<Vector2>();
+            var depths = new List<float>();
             var solver = new List<Point>();
             for (int i = 0; i < shapes.Count; i++)
             {
@@ -411,10 +420,10 @@ namespace UnityEngine
                     if (j == i || (b.body != null && (j < i || b.body == a.body))) continue;
                     if (b.rb != null && linked.Contains(PairKey(a.rb, b.rb))) continue;
                     if (a.min.x > b.max.x + Margin || b.min.x > a.max.x + Margin || a.min.y > b.max.y + Margin || b.min.y > a.max.y + Margin) continue;
-                    points.Clear();
+                    points.Clear(); depths.Clear();
                     Vector2 n; float depth;
-                    if (!Collide(a, b, out n, out depth, points)) continue;
-                    var touch = Prepare(a, b, n, depth, points, dt, solver);
+                    if (!Collide(a, b, out n, out depth, points, depths)) continue;
+                    var touch = Prepare(a, b, n, depth, points, depths, dt, solver);
                     long key = PairKey(a.collider, b.collider);
                     if (touching.ContainsKey(key)) continue;
                     touching[key] = touch;
@@ -476,7 +485,7 @@ namespace UnityEngine
         }
 
         // Notes the touch, pushes the bodies apart and sets up one solver point per contact point.
-        static Touch Prepare(Shape a, Shape b, Vector2 n, float depth, List<Vector2> points, float dt, List<Point> solver)
+        static Touch Prepare(Shape a, Shape b, Vector2 n, float depth, List<Vector2> points, List<float> depths, float dt, List<Point> solver)
         {
             Body A = a.body, B = b.body;
             var touch = new Touch
@@ -495,7 +504,7 @@ namespace UnityEngine
                 if (point.kn <= 0f) continue;
                 float vn = Vector2.Dot(VelocityAt(A, point.rA) - VelocityAt(B, point.rB), n);
                 // Not yet touching: let it close the gap this step. Touching: stop it, or bounce a hard hit.
-                point.target = depth < 0f ? depth / dt : vn < -BounceSpeed ? -Restitution * vn : 0f;
+                point.target = depths[i] < 0f ? depths[i] / dt : vn < -BounceSpeed ? -Restitution * vn : 0f;
                 point.rolling = !a.box || (B != null && !b.box);
                 solver.Add(point);
             }
@@ -506,7 +515,7 @@ namespace UnityEngine
                 if (B == null) Translate(A, n * push);
                 else if (A.invM + B.invM > 0f)
                 {
-                    push = Math.Min(push, MaxBodyPush);
+                    push = Math.Min(push * BodyPushShare, MaxBodyPush);
                     float share = A.invM / (A.invM + B.invM);
                     Translate(A, n * (push * share));
                     Translate(B, n * (-push * (1f - share)));
@@ -651,8 +660,8 @@ namespace UnityEngine
             return best;
         }
 
-        // n points from b to a; depth > 0 is overlap.
-        static bool Collide(Shape a, Shape b, out Vector2 n, out float depth, List<Vector2> points)
+        // n points from b to a; depth > 0 is overlap; each contact point has its own depth.
+        static bool Collide(Shape a, Shape b, out Vector2 n, out float depth, List<Vector2> points, List<float> depths)
         {
             if (!a.box && !b.box)
             {
@@ -660,7 +669,7 @@ namespace UnityEngine
                 float distance = d.magnitude;
                 n = distance > 1e-6f ? d / distance : Vector2.up;
                 depth = a.r + b.r - distance;
-                points.Add(b.c + n * b.r);
+                points.Add(b.c + n * b.r); depths.Add(depth);
                 return depth > -Margin;
             }
             if (!a.box || !b.box)
@@ -669,9 +678,10 @@ namespace UnityEngine
                 var box = a.box ? a : b;
                 bool hit = CircleBox(circle, box, out n, out depth, points);
                 if (a.box) n = -n;
+                depths.Add(depth);
                 return hit;
             }
-            return BoxBox(a, b, out n, out depth, points);
+            return BoxBox(a, b, out n, out depth, points, depths);
         }
 
         static bool CircleBox(Shape circle, Shape box, out Vector2 n, out float depth, List<Vector2> points)
@@ -702,7 +712,7 @@ namespace UnityEngine
             return depth > -Margin;
         }
 
-        static bool BoxBox(Shape a, Shape b, out Vector2 n, out float depth, List<Vector2> points)
+        static bool BoxBox(Shape a, Shape b, out Vector2 n, out float depth, List<Vector2> points, List<float> depths)
         {
             var d = a.c - b.c;
             n = Vector2.up; depth = float.MaxValue;
@@ -712,9 +722,10 @@ namespace UnityEngine
                 if (overlap < -Margin) return false;
                 if (overlap < depth) { depth = overlap; n = Vector2.Dot(d, u) >= 0f ? u : -u; }
             }
-            foreach (var v in a.Corners()) if (b.Holds(v, Margin)) points.Add(v);
-            foreach (var v in b.Corners()) if (a.Holds(v, Margin)) points.Add(v);
-            if (points.Count == 0) points.Add(a.c - n * (a.Extent(n) - depth * 0.5f));
+            float ea = a.Extent(n), eb = b.Extent(n);
+            foreach (var v in a.Corners()) if (b.Holds(v, Margin)) { points.Add(v); depths.Add(eb - Vector2.Dot(v - b.c, n)); }
+            foreach (var v in b.Corners()) if (a.Holds(v, Margin)) { points.Add(v); depths.Add(ea + Vector2.Dot(v - a.c, n)); }
+            if (points.Count == 0) { points.Add(a.c - n * (ea - depth * 0.5f)); depths.Add(depth); }
             return true;
         }
 
