@@ -53,10 +53,11 @@ namespace UnityEngine
             foreach (Transform child in go.transform) MarkAsset(child.gameObject);
         }
 
-        /// <summary>Forgets every object, scene load and quit; the registered scenes and resources stay.</summary>
+        /// <summary>Destroys every object and forgets scene loads and quit; the registered scenes and resources stay.</summary>
         public static void Reset()
         {
-            foreach (var go in s_Objects.ToArray()) go.m_Destroyed = true;
+            foreach (var go in s_Objects.ToArray()) if (go.transform.m_Parent == null) DestroyNow(go);
+            foreach (var go in s_Objects.ToArray()) { go.m_Destroyed = true; go.m_Components.ForEach(c => c.m_Destroyed = true); }
             s_Objects.Clear(); s_NewComponents.Clear(); s_Coroutines.Clear(); s_Destroys.Clear();
             s_PendingScene = null; QuitRequested = false; s_FixedAccumulator = 0;
             Time.Reset();

@@ -32,6 +32,7 @@ namespace UnityEngine
         Vector3 m_Axis = Vector3.right;
         [NonSerialized] internal bool m_Broken;
         [NonSerialized] float m_ReferenceAngle;
+        [NonSerialized] internal Vector3 m_ConnectedAnchor;
 
         /// <summary>The other body; null holds to the world.</summary>
         public Rigidbody connectedBody
@@ -52,7 +53,14 @@ namespace UnityEngine
         // The engine calls Awake when the joint first becomes active: the joint starts there.
         void Awake() { RecordReference(); }
 
-        void RecordReference() { m_ReferenceAngle = RelativeAngle(); }
+        // The angle and where the anchor lies on the connected body (or in the world) when the joint starts.
+        void RecordReference()
+        {
+            m_ReferenceAngle = RelativeAngle();
+            if (gameObject == null) return;
+            var point = transform.TransformPoint(m_Anchor);
+            m_ConnectedAnchor = m_ConnectedBody != null ? m_ConnectedBody.transform.InverseTransformPoint(point) : point;
+        }
 
         // This body's z angle minus the connected body's (or the world's), in degrees.
         internal float RelativeAngle()

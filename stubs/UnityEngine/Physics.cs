@@ -284,6 +284,7 @@ namespace UnityEngine
         const float Friction = 0.6f;
         const float RollingResistance = 0.02f;
         const int SolverIterations = 8;
+        const float JointStiffness = 0.2f;    // part of a joint's gap closed in one step
 
         static Dictionary<long, Touch> s_Touching = new Dictionary<long, Touch>();
 
@@ -431,7 +432,21 @@ namespace UnityEngine
                 }
             }
 
-            Solve(solver);
+            // joints: the two bodies meet at the anchor (a fixed joint also keeps their angle)
+            var links = new List<Link>();
+            foreach (var joint in joints)
+            {
+                Body A, B = null;
+                var other = joint.connectedBody;
+                var own = joint.GetComponent<Rigidbody>();
+                if (own == null || !bodyOf.TryGetValue(own, out A) || (other != null && !bodyOf.TryGetValue(other, out B) && !other.isKinematic)) continue;
+                Vector2 pA = joint.transform.TransformPoint(joint.anchor);
+                Vector2 pB = other != null ? other.transform.TransformPoint(joint.m_ConnectedAnchor) : joint.m_ConnectedAnchor;
+                float turn = joint is FixedJoint ? -joint.AngleSinceStart() * Mathf.Deg2Rad * JointStiffness / dt : float.NaN;
+                links.Add(new Link { A = A, B = B, rA = pA - A.com, rB = B != null ? pB - B.com : Vector2.zero, bias = (pB - pA) * (JointStiffness / dt), turn = turn });
+            }
+
+            Solve(solver, links);
             foreach (var body in bodies) Constrain(body);
 
             // move
@@ -525,9 +540,11 @@ namespace UnityEngine
         }
 
         // Sequential impulses: the normal impulse of each point only pushes, friction is bounded by it.
-        static void Solve(List<Point> solver)
+        static void Solve(List<Point> solver, List<Link> links)
         {
             for (int iteration = 0; iteration < SolverIterations; iteration++)
+            {
+                foreach (var l in links) Hold(l);
                 foreach (var p in solver)
                 {
                     float vn = Vector2.Dot(VelocityAt(p.A, p.rA) - VelocityAt(p.B, p.rB), p.n);
@@ -542,12 +559,32 @@ namespace UnityEngine
                     p.jt = jt;
                     Apply(p.A, p.t * dj, p.rA); Apply(p.B, p.t * -dj, p.rB);
                 }
+            }
             foreach (var p in solver)
             {
                 if (p.jn <= 0f || !p.rolling) continue;
                 p.A.rb.m_AngularVelocity.z *= 1f - RollingResistance;
                 if (p.B != null) p.B.rb.m_AngularVelocity.z *= 1f - RollingResistance;
             }
+        }
+
+        // A point constraint: the impulse that gives the anchors the relative velocity closing their gap.
+        static void Hold(Link l)
+        {
+            Body A = l.A, B = l.B;
+            float mB = B != null ? B.invM : 0f, iB = B != null ? B.invI : 0f, m = A.invM + mB;
+            float k11 = m + A.invI * l.rA.y * l.rA.y + iB * l.rB.y * l.rB.y, k22 = m + A.invI * l.rA.x * l.rA.x + iB * l.rB.x * l.rB.x;
+            float k12 = -A.invI * l.rA.x * l.rA.y - iB * l.rB.x * l.rB.y, det = k11 * k22 - k12 * k12;
+            var dv = VelocityAt(B, l.rB) - VelocityAt(A, l.rA) + l.bias;
+            if (det > 1e-12f)
+            {
+                var j = new Vector2((k22 * dv.x - k12 * dv.y) / det, (k11 * dv.y - k12 * dv.x) / det);
+                Apply(A, j, l.rA); Apply(B, -j, l.rB);
+            }
+            if (float.IsNaN(l.turn) || A.invI + iB <= 0f) return;
+            float dw = (l.turn - (A.rb.m_AngularVelocity.z - (B != null ? B.rb.m_AngularVelocity.z : 0f))) / (A.invI + iB);
+            A.rb.m_AngularVelocity.z += A.invI * dw;
+            if (B != null) B.rb.m_AngularVelocity.z -= iB * dw;
         }
 
         static Vector2 VelocityAt(Body body, Vector2 r)
@@ -825,6 +862,13 @@ namespace UnityEngine
             public readonly List<Shape> shapes = new List<Shape>();
             public Vector2 com;
             public float invM, invI;
+        }
+
+        sealed class Link
+        {
+            public Body A, B;
+            public Vector2 rA, rB, bias;
+            public float turn;
         }
 
         sealed class Point
