@@ -37,7 +37,7 @@ public static partial class Content
     static readonly float[] Stand = { 0, 0.81f, 20, 0, 0, 0, 0, -60, -30, -50, -20, 5, 0, -5, 0, 90, 90 };
     static readonly float[] Crouch = { 0, 0.64f, 30, -20, -25, -30, -20, -100, -60, -85, -45, 50, -30, 40, -40, 90, 90 };
 
-    /// <summary>Builds and registers a doll; strength scales its masses' toughness (break forces and damage to break).</summary>
+    /// <summary>Builds and registers a doll and its icon; strength scales its joints' break forces and its damage to break a bone.</summary>
     static Doll BuildDoll(string name, int price, Color skin, float strength)
     {
         var prefab = B.Prefab("Dolls/" + name, () =>

@@ -50,8 +50,13 @@ public class GameTests
     public void Dismount_Experiment()
     {
         var game = GamePlay.Load();
+        Engine.RunSeconds(1);
+        TestHost.Do("click Canvas/Vehicle"); Engine.RunSeconds(0.5f);
+        TestHost.Do("click Canvas/Window/Scroll/Content/Item(Clone)#" + Environment.GetEnvironmentVariable("VEH")); Engine.RunSeconds(0.5f);
+        try { TestHost.Do("click MessageBox(Clone)/Window/Ok"); } catch { } Engine.RunSeconds(0.5f);
+        Console.WriteLine("vehicle " + game.Vehicle + " coins " + game.Coins);
         GamePlay.StartDismount(game);
-        for (int i = 0; i < 12; i++)
+        for (int i = 0; i < 30; i++)
         {
             Engine.RunSeconds(0.5f);
             var spine = game.Doll.TransformToFollow;

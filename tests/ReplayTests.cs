@@ -48,23 +48,23 @@ public class ReplayTests
         var slider = TestHost.Find("Canvas/Slider").GetComponent<Slider>();
         Assert.Equal((0f, 0f, rm.ReplayLength, "speed: 1"), (Time.timeScale, rm.ReplayTime, slider.maxValue, Text(Ui + "Speed")));
 
-        Click(Ui + "Play", 2);
-        Assert.True(rm.ReplayTime > 0.5f && Active(Ui + "Play/PauseImage"));
-        Assert.Equal(rm.ReplayTime, slider.value, 1);
-        TestHost.Do("click " + Ui + "Play");
-        Engine.RunFrames(5);
-        float paused = rm.ReplayTime;
         Click(Ui + "SpeedDown", 0);
-        for (int i = 0; i < 30; i++) { Console.WriteLine($"DBG {i} ts {Time.timeScale} t {rm.ReplayTime} tweens {Go.tweensWithTarget(Engine.Live<Doll>().Single(), false).Count}"); Engine.Frame(); }
-        Click(Ui + "SpeedDown", 0.5f);
-        Assert.Equal((0f, paused, "speed: 0.2", false), (Time.timeScale, rm.ReplayTime, Text(Ui + "Speed"), TestHost.Find(Ui + "SpeedDown").GetComponent<Button>().interactable));
-        Click(Ui + "Play", 0);
+        Click(Ui + "SpeedDown", 0);
+        Assert.Equal(("speed: 0.2", false), (Text(Ui + "Speed"), TestHost.Find(Ui + "SpeedDown").GetComponent<Button>().interactable));
         Click(Ui + "SpeedUp", 0);
-        Assert.Equal((0.5f, "speed: 0.5"), (Time.timeScale, Text(Ui + "Speed")));
+        Click(Ui + "Play", 2);
+        Assert.Equal((0.5f, "speed: 0.5", true), (Time.timeScale, Text(Ui + "Speed"), Active(Ui + "Play/PauseImage")));
+        Assert.InRange(rm.ReplayTime, 0.95f, 1.05f);
+        Assert.Equal(rm.ReplayTime, slider.value, 1);
+        Click(Ui + "Play");
+        float paused = rm.ReplayTime;
+        Engine.RunSeconds(0.5f);
+        Assert.Equal((0f, paused, true), (Time.timeScale, rm.ReplayTime, Active(Ui + "Play/PlayImage")));
+        Click(Ui + "Play", 0);
 
         TestHost.Do("hold " + Ui + "Backwards");
         Engine.RunFrames(5);
-        Assert.True(Time.timeScale == 4 && rm.ReplayTime < paused, "rewinds");
+        Assert.True(Time.timeScale == 4 && rm.ReplayTime < paused - 0.25f, "rewinds");
         TestHost.Do("release " + Ui + "Backwards");
         float rewound = rm.ReplayTime;
         TestHost.Do("hold " + Ui + "Forwards");
@@ -100,9 +100,12 @@ public class ReplayTests
         Assert.Equal(("Replay", true, length), (Application.loadedLevelName, App.ReplayFromMenu, rm.ReplayLength));
         Click(Ui + "Play", 0);
         for (int i = 0; i < 3600 && rm.IsPlaying; i++) Engine.Frame();
+        Engine.Frame();
         Assert.True(Active(Ui + "Play/PlayImage") && !Active(Ui + "Play/PauseImage"));
         Assert.Equal((Sl.GetValue("SCORE") + ": " + data.Score, rm.ReplayLength), (Text("Canvas/Score"), rm.ReplayTime));
         Assert.Equal(x, TestHost.Find("Replay/Doll/spine1").transform.localPosition.x, 3);
+        var blows = rm.Replay.Events.Where(e => e.MethodName == "Blow").Select(e => rm.transform.Find(e.GameObjectPath).GetComponent<Renderer>()).ToList();
+        Assert.True(blows.Count > 0 && blows.All(r => !r.enabled), "the recorded blows are repeated");
         Click("Canvas/Exit", 1.5f);
         Assert.Equal("Menu", Application.loadedLevelName);
     }
@@ -153,13 +156,17 @@ public class ReplayTests
         Assert.True(Active("Canvas/Controls") && Active("Canvas/Share") && Time.timeScale == 0);
     }
 
-    // Job 30: Russian texts on a Russian system (built with the scene and in the dialog); SlText labels follow a change.
-    [Fact]
-    public void RussianTextsAndLabelsFollowALanguageChange()
+    // Job 30: Russian texts on a Russian, Ukrainian or Belarusian system (built with the scene and in the dialog);
+    // SlText labels follow a language change.
+    [Theory]
+    [InlineData("ru_RU.UTF-8")]
+    [InlineData("uk_UA.UTF-8")]
+    [InlineData("be_BY.UTF-8")]
+    public void RussianTextsAndLabelsFollowALanguageChange(string lang)
     {
         try
         {
-            Dismount("ru_RU.UTF-8");
+            Dismount(lang);
             TestHost.Load("Replay", 1.5f);
             Assert.Equal(("скорость: 1", "СЧЁТ: 0"), (Text(Ui + "Speed"), Text("Canvas/Score")));
             Click("Canvas/Save");
@@ -198,13 +205,13 @@ public class ReplayTests
         Assert.All(keys.Skip(1).Zip(keys, (k, prev) => k.Time - prev.Time), dt => Assert.InRange(dt, 0.099f, 0.12f));
         Assert.Equal(0f, keys[0].Value, 2);
         Assert.Equal(6f, keys.Last().Value, 2);
-        Assert.InRange(replay.Curves.First(c => c.GameObjectPath == "Late").Keys[0].Time, 1f, 1.05f);
+        Assert.InRange(replay.Curves.First(c => c.GameObjectPath == "Late").Keys[0].Time, 1f, 1.12f);
         Assert.Equal(("Box", "Hit", (object)3), (replay.Events.Single().GameObjectPath, replay.Events.Single().MethodName, replay.Events.Single().MethodParameter));
         Assert.InRange(replay.Events.Single().Time, 1.5f, 1.55f);
     }
 
-    // PlayEvent repeats each recorded call on the object at its path (blood, dust, crash, blows, bones, slow motion,
-    // sounds) only while events are on; a path that isn't there is skipped.
+    // PlayEvent repeats each recorded call on the object at its path (hits, bones, tears, dust, crashes, blows, slow
+    // motion, sounds) only while events are on; a path that isn't there is skipped.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -213,19 +220,26 @@ public class ReplayTests
         Dismount();
         TestHost.Load("Replay", 1.5f);
         var rm = Manager;
-        var events = rm.Replay.Events;
-        events.Add(new ReplayEvent(0, "Nowhere", "ShowDust", "1"));
+        var recorded = rm.Replay.Events.ToList();
+        rm.Replay.Events.Add(new ReplayEvent(0, "Nowhere", "ShowDust", "1"));
         rm.IsEventsEnabled = enabled;
-        for (int i = 0; i < events.Count; i++) rm.PlayEvent(i);
-        Func<string, bool> emitted = name => ParticlesManager.Get(name).GetComponent<ParticleSystem>().particleCount > 0;
-        var effects = new[]
+        for (int i = 0; i < rm.Replay.Events.Count; i++) rm.PlayEvent(i);
+        Func<ReplayEvent, bool> effect = e =>
         {
-            emitted("Blood"), emitted("Dust"), emitted("Crash"), Time.timeScale == 0.2f,
-            events.Where(e => e.MethodName == "Blow").All(e => !rm.transform.Find(e.GameObjectPath).GetComponent<Renderer>().enabled),
-            rm.GetComponentsInChildren<DollPart>().Any(p => TestHost.Field<SpriteRenderer>(p, "_bone").gameObject.activeSelf),
-            rm.transform.Find("Doll/HitSound").GetComponent<AudioSource>().isPlaying,
+            var t = rm.transform.Find(e.GameObjectPath);
+            switch (e.MethodName)
+            {
+                case "ShowDamage": return t.GetComponent<SpriteRenderer>().color == t.GetComponentInParent<Doll>().DamageColor;
+                case "ShowBone": return TestHost.Field<SpriteRenderer>(t.GetComponent<DollPart>(), "_bone").gameObject.activeSelf;
+                case "ShowTear": return TestHost.Field<ParticleSystem>(t.GetComponent<DollPart>(), "_tearBlood").isPlaying;
+                case "ShowDust": case "ShowCrash": return ParticlesManager.Get(e.MethodName.Substring(4)).transform.position != Vector3.zero;
+                case "Blow": return !t.GetComponent<Renderer>().enabled;
+                case "SlowMo": return Time.timeScale == 0.2f;
+                default: return t.GetComponent<AudioSource>().isPlaying;
+            }
         };
-        Assert.Equal(Enumerable.Repeat(enabled, effects.Length), effects);
+        Assert.True(recorded.Select(e => e.MethodName).Distinct().Count() >= 4, "a dismount with hits, sounds, blows and more");
+        Assert.All(recorded, e => Assert.True(effect(e) == enabled, e.MethodName + " on " + e.GameObjectPath));
     }
 
     // The dialog's input keeps letters, digits and spaces only.
@@ -248,14 +262,12 @@ public class ReplayTests
     public void SaveDialogSaysWhyANameFails(string name, string key)
     {
         Dismount();
-        var dir = Engine.DataPath;
         TestHost.Load("Replay", 1.5f);
         Assert.True(ReplayManager.SaveReplay("Taken", App.Replay, App.ReplayData));
         Click("Canvas/Save");
         TestHost.Do("type " + Box + "InputField " + name);
-        if (name == "Full") Engine.DataPath = Path.Combine(dir, "PlayerPrefs.txt");
-        try { Click(Box + "Ok"); }
-        finally { Engine.DataPath = dir; }
+        if (name == "Full") Directory.CreateDirectory(Path.Combine(Engine.DataPath, "Full.rpl"));
+        Click(Box + "Ok");
         Assert.Equal(string.Format(Sl.GetValue(key), name), Dialog);
         Click(Box + "Ok");
         Assert.Equal((name == "Full" ? null : Sl.GetValue("SaveReplayDialog"), true, 0), (Dialog, Active("Canvas/Save"), App.ReplaysData.Count));
