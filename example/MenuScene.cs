@@ -26,17 +26,20 @@ public static class MenuScene
             return p;
         }).ToArray());
 
-        var cam = B.Go("Main Camera", null, 0, vehicle.transform.position.y);
-        cam.transform.position += new Vector3(0, 0, -10);
+        var cam = B.Go("Main Camera");
+        cam.transform.position = new Vector3(0, vehicle.transform.position.y, -10);
         cam.tag = "MainCamera";
         var camera = cam.AddComponent<Camera>();
         camera.orthographic = true;
         camera.orthographicSize = 8;
         var follow = cam.AddComponent<CameraFollow>();
-        B.Set(follow, "_vignette", B.Go("Vignette", cam.transform, 0, 0).AddComponent<SpriteRenderer>());
+        var vignette = B.Go("Vignette", cam.transform, 0, 0).AddComponent<SpriteRenderer>();
+        vignette.sprite = B.Sprite("vignette");
+        B.Set(follow, "_vignette", vignette);
         B.Set(follow, "_target", doll.GetComponentsInChildren<Transform>().First(t => t.name == "spine1"));
         B.Set(follow, "_isFollowTarget", true);
         var whiteBack = B.Go("WhiteBack", cam.transform, 0, 0).AddComponent<SpriteRenderer>();
+        whiteBack.sprite = B.Sprite("white");
         whiteBack.color = new Color(1, 1, 1, 0);
         whiteBack.gameObject.SetActive(false);
         B.Set(menu, "_cameraFollow", follow);

@@ -163,9 +163,9 @@ public class MenuTests
     [Fact]
     public void ReplaysScreenListsReplaysSavedOnDisk()
     {
-        var elements = Replays("Second", "First");
-        Assert.Equal(new[] { "Second", "First" }, elements.Select(e => e.ReplayName));
-        Assert.Equal("First", TestHost.Find("Canvas/ReplaysScreen/ReplaySelectPanel/Content/Replay(Clone)#2/Content/Name").GetComponent<Text>().text);
+        var elements = Replays("Max", "Amy", "Zed");
+        Assert.Equal(new[] { "Max", "Amy", "Zed" }, elements.Select(e => e.ReplayName));
+        Assert.Equal("Amy", TestHost.Find("Canvas/ReplaysScreen/ReplaySelectPanel/Content/Replay(Clone)#2/Content/Name").GetComponent<Text>().text);
         Assert.EndsWith(Sl.GetValue("Score") + ": 1234", TestHost.Field<Text>(elements[1], "_descText").text);
     }
 
@@ -178,8 +178,9 @@ public class MenuTests
         Click(Box + "Ok");
         Assert.False(File.Exists(Path.Combine(Engine.DataPath, "Mine.rpl")) || File.Exists(Path.Combine(Engine.DataPath, "Mine.add")));
         Assert.False(Active("Canvas/ReplaysScreen/ReplaySelectPanel/Content/Replay(Clone)"));
-        TestHost.Restart();
-        Assert.Empty(App.ReplaysData);
+        TestHost.Load("Menu", 1f);
+        Click(Main + "Buttons/Replays");
+        Assert.Empty(Engine.Live<ReplayScrollElement>());
     }
 
     [Fact]
@@ -246,11 +247,11 @@ public class MenuTests
     public void NotificationNeedsTheLevelOfItsGameProgress(string progress, bool shown)
     {
         TestHost.Fresh();
-        WithNotifications("{\"name\":\"p\",\"gameProgress\":\"" + progress + "\",\"text_en\":\"P\"}", () =>
+        WithNotifications("{\"name\":\"p\",\"gameProgress\":\"" + progress + "\",\"text_en\":\"P\"}{\"name\":\"q\",\"text_en\":\"Q\"}", () =>
         {
             FirstMenuStart();
-            Assert.Equal(shown ? "P" : null, Dialog);
-            Assert.Equal(shown, Active(Box + "Ok") && !Active(Box + "Cancel"));
+            Assert.Equal(shown ? "P" : "Q", Dialog);
+            Assert.True(Active(Box + "Ok") && !Active(Box + "Cancel"));
         });
     }
 

@@ -1,8 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine): plain physics - joints. A joint holds its settings but
-// doesn't constrain motion; its two bodies don't collide with each other; a hinge motor spins its body
-// about z toward the target velocity. Physics.Simulate breaks a joint when its body meets something
-// harder than breakForce (mass x relative speed / fixed step): OnJointBreak(force) goes to the joint's
-// object and the joint is destroyed.
+// Stand-in for the Unity engine (UnityEngine): plain physics - joints. A joint keeps its body's anchor on
+// the connected body (or where it was in the world) - a hinge lets it turn, a fixed joint keeps the angle
+// too; springs and limits don't act; its two bodies don't collide with each other; a hinge motor spins its
+// body about z toward the target velocity. Physics.Simulate breaks a joint when the force holding it, or a
+// hit of its body (mass x relative speed / fixed step), is more than breakForce: OnJointBreak(force) goes
+// to the joint's object and the joint is destroyed.
 using System;
 
 namespace UnityEngine

@@ -333,9 +333,10 @@ namespace UnityEngine
         // Each fixed step: forces, gravity, drag and hinge motors change the velocities of the moving bodies
         // (not kinematic, object active). Contacts at the present poses push a moving body out of what it
         // touches (wholly out of colliders that don't move, part of the way for two moving bodies), and
-        // impulses stop it along each contact point (bounce 0.2 for hits faster than 1 m/s, friction 0.6).
-        // Then the bodies move and turn about their centers of mass, OnCollisionExit and OnCollisionEnter go
-        // out, and joints whose body was hit too hard break. Bodies joined by a joint don't collide.
+        // impulses stop it along each contact point (bounce 0.2 for hits faster than 1 m/s, friction 0.6);
+        // joints pull their anchors together. Then the bodies move and turn about their centers of mass,
+        // OnCollisionExit and OnCollisionEnter go out, and joints held or hit too hard break. Bodies joined
+        // by a joint don't collide.
 
         internal static void Simulate(float dt)
         {
@@ -443,7 +444,7 @@ namespace UnityEngine
                 Vector2 pA = joint.transform.TransformPoint(joint.anchor);
                 Vector2 pB = other != null ? other.transform.TransformPoint(joint.m_ConnectedAnchor) : joint.m_ConnectedAnchor;
                 float turn = joint is FixedJoint ? -joint.AngleSinceStart() * Mathf.Deg2Rad * JointStiffness / dt : float.NaN;
-                links.Add(new Link { A = A, B = B, rA = pA - A.com, rB = B != null ? pB - B.com : Vector2.zero, bias = (pB - pA) * (JointStiffness / dt), turn = turn });
+                links.Add(new Link { joint = joint, A = A, B = B, rA = pA - A.com, rB = B != null ? pB - B.com : Vector2.zero, bias = (pB - pA) * (JointStiffness / dt), turn = turn });
             }
 
             Solve(solver, links);
@@ -473,6 +474,8 @@ namespace UnityEngine
             s_Touching = touching;
             foreach (var touch in ended) Deliver(touch, "OnCollisionExit", false);
             foreach (var touch in enters) Deliver(touch, "OnCollisionEnter", true);
+            foreach (var l in links)
+                if (l.joint != null && l.impulse.magnitude / dt > l.joint.breakForce) l.joint.Break(l.impulse.magnitude / dt);
             foreach (var touch in enters)
             {
                 float force = touch.relativeVelocity.magnitude / dt;
@@ -580,6 +583,7 @@ namespace UnityEngine
             {
                 var j = new Vector2((k22 * dv.x - k12 * dv.y) / det, (k11 * dv.y - k12 * dv.x) / det);
                 Apply(A, j, l.rA); Apply(B, -j, l.rB);
+                l.impulse += j;
             }
             if (float.IsNaN(l.turn) || A.invI + iB <= 0f) return;
             float dw = (l.turn - (A.rb.m_AngularVelocity.z - (B != null ? B.rb.m_AngularVelocity.z : 0f))) / (A.invI + iB);
@@ -866,8 +870,9 @@ namespace UnityEngine
 
         sealed class Link
         {
+            public Joint joint;
             public Body A, B;
-            public Vector2 rA, rB, bias;
+            public Vector2 rA, rB, bias, impulse;
             public float turn;
         }
 
