@@ -1,8 +1,8 @@
 /*
  * Keeps the running score, the per-type totals and the best score, and shows them in UI text.
  * AddScore is the single entry point. It adds to the type bucket and the total, refreshes the
- * text, raises the best score when it is beaten, and feeds goal progress for score goals. Awake
- * must fill Scores before AddScore is called.
+ * text, raises the best score when it is beaten, feeds goal progress for score goals, and shows
+ * a popup. Awake must fill Scores before AddScore is called.
  */
 using UnityEngine;
 using UnityEngine.UI;
