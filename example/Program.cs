@@ -7,6 +7,8 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        Console.OutputEncoding = new System.Text.UTF8Encoding(false);
+        Console.InputEncoding = new System.Text.UTF8Encoding(false);
         Host.Setup();
         Engine.LoadScene("Menu");
         Engine.RunFrames(1);

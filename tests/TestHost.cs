@@ -9,12 +9,14 @@ public static class TestHost
 {
     static bool s_AppReady;
 
-    /// <summary>Starts over as a new install: fresh data folder, no objects, App's static setup again.</summary>
+    /// <summary>Starts over as a new install: fresh data folder (the last run's go), no objects, App's static setup again.</summary>
     public static string Fresh(string lang = "en_US.UTF-8")
     {
         Host.Setup();
         Engine.Reset();
-        Engine.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        var root = Path.Combine(Path.GetTempPath(), "game-tests");
+        if (!s_AppReady && Directory.Exists(root)) Directory.Delete(root, true);
+        Engine.DataPath = Path.Combine(root, Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Engine.DataPath);
         Environment.SetEnvironmentVariable("LANG", lang);
         Restart();
