@@ -3,7 +3,7 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build tests/Tests.csproj -c Release -nologo -v q 2>&1 | grep -E "error|Warn|Build succeeded" | grep -v "warning" || true
-runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 out=tests/bin/Release/net48
 export MONO_IOMAP=all
 mono "$runner" "$out/Tests.dll" -parallel none -nologo -xml "$out/results.xml"
