@@ -174,7 +174,6 @@ namespace UnityEngine
         /// <summary>Calls the method if the object has one of that name (with its argument when it takes one).</summary>
         internal static bool Send(object target, string name, object arg)
         {
-            if (target is Behaviour b && !(target is MonoBehaviour)) return false;
             if (!(target is MonoBehaviour) && !(target is ScriptableObject)) return false;
             var m = FindMethod(target.GetType(), name, 1) ?? FindMethod(target.GetType(), name, 0);
             if (m == null) return false;
@@ -284,22 +283,10 @@ namespace UnityEngine
             return co.m_Frame < Time.frameCount;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, object routine)
-        {
-            foreach (var co in s_Coroutines.ToArray())
-                if (co.m_Owner == owner && (co == routine || co.m_Routine == routine)) { co.m_Done = true; s_Coroutines.Remove(co); }
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (var co in s_Coroutines.ToArray())
                 if (ReferenceEquals(co.m_Owner, owner)) { co.m_Done = true; s_Coroutines.Remove(co); }
-        }
-
-        internal static IEnumerator InvokeLater(MonoBehaviour owner, string method, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Invoke(owner, method, null);
         }
 
         // ---- destroying ----

@@ -43,8 +43,6 @@ namespace UnityEngine
         internal static void EndFixedSteps() { time = s_FrameTime; deltaTime = s_FrameDelta; }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
-
     public static class Application
     {
         internal static string s_LoadedLevelName = "";
@@ -72,8 +70,6 @@ namespace UnityEngine
         }
 
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string loadedLevelName { get { return s_LoadedLevelName; } }
         public static int loadedLevel { get { return Engine.SceneIndex(s_LoadedLevelName); } }
 
@@ -137,8 +133,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
     }
 
     public static class Resources
@@ -175,7 +169,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Console.WriteLine("[Log] " + message); }
         public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.WriteLine("[Warning] " + message); }
@@ -183,15 +176,12 @@ namespace UnityEngine
         public static void LogError(object message) { Console.WriteLine("[Error] " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Console.WriteLine("[Exception] " + exception); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
     }
 
     public static class Screen
     {
         public static int width = 1280;
         public static int height = 720;
-        public static float dpi = 160f;
     }
 
     public static class Input
@@ -211,7 +201,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
     }
 
     public static class GUI
@@ -220,29 +209,20 @@ namespace UnityEngine
     }
 
     /// <summary>An HTTP GET, made when it is created (the player waits for it, so runs stay repeatable).</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
-        public string url { get; private set; }
         public string text { get; private set; }
-        public byte[] bytes { get; private set; }
-        public string error { get; private set; }
         public bool isDone { get; private set; }
 
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 using (var client = new WebClient())
-                {
-                    bytes = client.DownloadData(url);
-                    text = Encoding.UTF8.GetString(bytes);
-                }
+                    text = Encoding.UTF8.GetString(client.DownloadData(url));
             }
-            catch (Exception e) { error = e.Message; text = ""; bytes = new byte[0]; }
+            catch (Exception) { text = ""; }
             isDone = true;
         }
-
-        public void Dispose() { }
     }
 }
