@@ -355,7 +355,8 @@ public static class App
 		#endregion
 
 		foreach (var replayName in ReplaySystem.ReplayManager.LoadReplaysNames ())
-			AddReplayData (replayName, ReplaySystem.ReplayManager.LoadReplayAdditionalData<DismountData> (replayName));
+			if (ReplaySystem.ReplayManager.CheckReplayAdditionalDataExist (replayName))
+				AddReplayData (replayName, ReplaySystem.ReplayManager.LoadReplayAdditionalData<DismountData> (replayName));
 		SortReplaysData ();
 
 		PlayerPrefs.Save ();

@@ -46,7 +46,7 @@ public class VehicleWheel : VehiclePart
     /// <param name="speed">Целевая скорость мотора (градусов в секунду).</param>
     public void Init(float torque, float speed)
     {
-        if (HingeJoint == null || !HingeJoint.useMotor)
+        if (!HingeJoint.useMotor)
             return;
 
         JointMotor motor = HingeJoint.motor;
@@ -58,12 +58,12 @@ public class VehicleWheel : VehiclePart
     private void FixedUpdate()
     {
         // A kinematic wheel (before the dismount, or in a replay) keeps the recorded value.
-        if (Rigidbody == null || Rigidbody.isKinematic)
+        if (Rigidbody.isKinematic)
             return;
 
         // The spin is read about the hinge axis, so it has the sign of the motor's target
         // velocity. For example, 10.47 rad/s against a target of 600 degrees/s is about 1.
-        float sign = HingeJoint != null && HingeJoint.axis.z < 0 ? -1f : 1f;
+        float sign = HingeJoint.axis.z < 0 ? -1f : 1f;
         _angularSpeed = Rigidbody.angularVelocity.z * sign;
     }
 }

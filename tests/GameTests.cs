@@ -87,12 +87,15 @@ public class GameTests
         GamePlay.Load();
         App.UserData.SetAndSaveLevelRecord(App.LevelNames[0], 1234);
         Do("click Canvas/Next");
-        TestHost.Load("Game", 1.5f);
+        TestHost.Load("Game", 0.1f);
+        Func<float> tipAlpha = () => TestHost.Find("Canvas/Tip").GetComponent<Text>().color.a;
+        Assert.True(tipAlpha() < 1f, "the tip starts faded out");
+        Engine.RunSeconds(1.4f);
         var game = Game.Instanse;
         Assert.Equal(new[] { App.LevelNames[0], App.DollNames[0] }, new[] { game.Level.Name, game.Doll.Name });
         Assert.Null(game.Vehicle);
         Assert.Equal(Spine(Resources.LoadAll<DollPose>("Poses/NoVehicle/")[1]), game.Doll.TransformToFollow.position);
-        Assert.Equal(Sl.GetValue("PlayTip"), Text("Canvas/Tip"));
+        Assert.True(Shown("Canvas/Tip") && tipAlpha() == 1f, "the tip fades in at the start");
         Assert.Equal(game.Goal.Description + "\n" + game.Goal.GetAmountDescription(), Text("Canvas/Goal/Text"));
         Assert.Equal(Sl.GetValue("BEST") + ": 1234", Text("Canvas/ScorePanel/Best"));
         Assert.Equal("100", Text("Canvas/Coins"));

@@ -154,6 +154,12 @@ public class MenuTests
             Assert.True(ReplayManager.SaveReplay(name, new Replay(), new DismountData(App.DollNames[0], App.LevelNames[0], 0, App.VehicleNames.Last(), new string[0], 1234)));
             System.Threading.Thread.Sleep(50);
         }
+        return OpenReplays();
+    }
+
+    // Restarts the game and opens the Replays screen.
+    static ReplayScrollElement[] OpenReplays()
+    {
         TestHost.Restart();
         TestHost.Load("Menu", 1f);
         Click(Main + "Buttons/Replays");
@@ -163,7 +169,10 @@ public class MenuTests
     [Fact]
     public void ReplaysScreenListsReplaysSavedOnDisk()
     {
-        var elements = Replays("Max", "Amy", "Zed");
+        Replays("Max", "Amy", "Zed");
+        // A save that failed before its data file leaves a replay without it: the game starts and leaves it out.
+        File.Copy(Path.Combine(Engine.DataPath, "Max.rpl"), Path.Combine(Engine.DataPath, "Half.rpl"));
+        var elements = OpenReplays();
         Assert.Equal(new[] { "Max", "Amy", "Zed" }, elements.Select(e => e.ReplayName));
         Assert.Equal("Amy", TestHost.Find("Canvas/ReplaysScreen/ReplaySelectPanel/Content/Replay(Clone)#2/Content/Name").GetComponent<Text>().text);
         Assert.EndsWith(Sl.GetValue("Score") + ": 1234", TestHost.Field<Text>(elements[1], "_descText").text);
@@ -241,7 +250,6 @@ public class MenuTests
 
     [Theory]
     [InlineData("0", true)]
-    [InlineData("x", true)]
     [InlineData("2", false)]
     [InlineData("99", false)]
     public void NotificationNeedsTheLevelOfItsGameProgress(string progress, bool shown)

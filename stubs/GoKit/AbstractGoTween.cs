@@ -28,12 +28,6 @@ public abstract class AbstractGoTween
         Go.addTween(this);
     }
 
-    public void pause()
-    {
-        if (isAlive)
-            state = GoTweenState.Paused;
-    }
-
     public void destroy()
     {
         state = GoTweenState.Destroyed;

@@ -48,24 +48,6 @@ public class GoTween : AbstractGoTween
         get { return _properties.Count; }
     }
 
-    /// <summary>
-    /// Jumps to the end of the last iteration and completes.
-    /// </summary>
-    public void complete()
-    {
-        if (!isAlive || isTargetDestroyed())
-            return;
-
-        if (!_begun)
-            begin();
-
-        var backward = _loopType == GoLoopType.PingPong && _iterations > 0 && _iterations % 2 == 0;
-        applyEased(backward ? 0f : 1f);
-        if (_onUpdate != null)
-            _onUpdate(this);
-        finish();
-    }
-
     internal override bool isTargetDestroyed()
     {
         if (ReferenceEquals(target, null))

@@ -156,9 +156,7 @@ namespace UnityEngine
 
         [SerializeField] internal List<Binding> m_Bindings = new List<Binding>();
         [SerializeField] internal List<AnimationEvent> m_Events = new List<AnimationEvent>();
-        public float frameRate = 60f;
         public WrapMode wrapMode;
-        public bool legacy = true;
 
         /// <summary>The time of the last key or event.</summary>
         public float length
@@ -215,7 +213,7 @@ namespace UnityEngine
 
         internal AnimationClip Copy(string newName)
         {
-            var copy = new AnimationClip { name = newName, frameRate = frameRate, wrapMode = wrapMode, legacy = legacy };
+            var copy = new AnimationClip { name = newName, wrapMode = wrapMode };
             foreach (var b in m_Bindings) copy.m_Bindings.Add(new Binding { path = b.path, type = b.type, property = b.property, curve = b.curve.Copy() });
             foreach (var e in m_Events) copy.m_Events.Add(e.Copy());
             return copy;
@@ -239,7 +237,6 @@ namespace UnityEngine
 
         /// <summary>Setting it moves playback there; the next update samples there and sends no events for the jump.</summary>
         public float time { get { return m_Time; } set { m_Time = m_Cursor = value; } }
-        public float normalizedTime { get { float l = length; return l > 0f ? m_Time / l : 0f; } set { time = value * length; } }
     }
 
     public sealed class Animation : Behaviour
@@ -269,7 +266,6 @@ namespace UnityEngine
         public AnimationState this[string name] { get { return States.Find(s => s.name == name); } }
         public bool isPlaying { get { return States.Exists(s => s.m_Enabled); } }
         public bool IsPlaying(string name) { var s = this[name]; return s != null && s.m_Enabled; }
-        public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.m_Clip; }
 
         /// <summary>Adds a copy of the clip under the name (replacing a clip of that name).</summary>
         public void AddClip(AnimationClip clip, string newName)

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        int m_Samples, m_Channels = 1, m_Frequency = 44100;
+        int m_Samples, m_Frequency = 44100;
 
         AudioClip() { }
 
@@ -15,13 +15,11 @@ namespace UnityEngine
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             if (frequency <= 0) throw new ArgumentException("frequency must be positive");
-            return new AudioClip { name = name, m_Samples = Math.Max(0, lengthSamples), m_Channels = Math.Max(1, channels), m_Frequency = frequency };
+            return new AudioClip { name = name, m_Samples = Math.Max(0, lengthSamples), m_Frequency = frequency };
         }
 
         public float length { get { return (float)m_Samples / m_Frequency; } }
         public int samples { get { return m_Samples; } }
-        public int channels { get { return m_Channels; } }
-        public int frequency { get { return m_Frequency; } }
     }
 
     public sealed class AudioSource : Behaviour
@@ -40,7 +38,6 @@ namespace UnityEngine
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { Advance(); m_Pitch = value; } }
         public float pan { get { return m_Pan; } set { m_Pan = Mathf.Clamp(value, -1f, 1f); } }
-        public float panStereo { get { return pan; } set { pan = value; } }
 
         /// <summary>True while the clip (or a one-shot) has time left; false while paused.</summary>
         public bool isPlaying { get { Advance(); return (m_Playing && !m_Paused) || m_OneShots.Count > 0; } }

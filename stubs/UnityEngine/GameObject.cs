@@ -136,7 +136,6 @@ namespace UnityEngine
         public Animation animation { get { return GetComponent<Animation>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public HingeJoint hingeJoint { get { return GetComponent<HingeJoint>(); } }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }

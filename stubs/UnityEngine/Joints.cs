@@ -20,7 +20,6 @@ namespace UnityEngine
         /// <summary>Degrees per second.</summary>
         public float targetVelocity;
         public float force;
-        public bool freeSpin;
     }
 
     [RequireComponent(typeof(Rigidbody))]

@@ -5,16 +5,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int s_NextId;
         readonly int m_InstanceId = ++s_NextId;
         [NonSerialized] internal bool m_Destroyed;
         [NonSerialized] string m_Name = "";
-        [NonSerialized] public HideFlags hideFlags;
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
 

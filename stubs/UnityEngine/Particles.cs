@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local, World }
-
     public sealed class ParticleSystem : Component
     {
         public bool loop = true;
@@ -17,7 +15,6 @@ namespace UnityEngine
         public float startLifetime = 5f;
         public Color startColor = Color.white;
         public float emissionRate = 10f;
-        public ParticleSystemSimulationSpace simulationSpace;
         [SerializeField] float m_Duration = 5f;
 
         [NonSerialized] bool m_Playing;
@@ -28,7 +25,6 @@ namespace UnityEngine
         public float duration { get { return m_Duration; } set { m_Duration = Math.Max(0.05f, value); } }
 
         public bool isPlaying { get { return m_Playing && (loop || Time.time - m_PlayStart < m_Duration); } }
-        public bool isStopped { get { return !isPlaying && particleCount == 0; } }
 
         public int particleCount
         {

@@ -231,13 +231,10 @@ namespace UnityEngine
     public struct ContactPoint
     {
         internal Vector3 m_Point, m_Normal;
-        internal Collider m_ThisCollider, m_OtherCollider;
 
         public Vector3 point { get { return m_Point; } }
         /// <summary>Points away from the other collider, toward this one.</summary>
         public Vector3 normal { get { return m_Normal; } }
-        public Collider thisCollider { get { return m_ThisCollider; } }
-        public Collider otherCollider { get { return m_OtherCollider; } }
     }
 
     // What OnCollisionEnter and OnCollisionExit receive: the other side of the contact.
@@ -635,8 +632,8 @@ namespace UnityEngine
                 toB.m_Contacts = new ContactPoint[touch.points.Length];
                 for (int i = 0; i < touch.points.Length; i++)
                 {
-                    toA.m_Contacts[i] = new ContactPoint { m_Point = touch.points[i], m_Normal = touch.normal, m_ThisCollider = touch.a, m_OtherCollider = touch.b };
-                    toB.m_Contacts[i] = new ContactPoint { m_Point = touch.points[i], m_Normal = -(Vector3)touch.normal, m_ThisCollider = touch.b, m_OtherCollider = touch.a };
+                    toA.m_Contacts[i] = new ContactPoint { m_Point = touch.points[i], m_Normal = touch.normal };
+                    toB.m_Contacts[i] = new ContactPoint { m_Point = touch.points[i], m_Normal = -(Vector3)touch.normal };
                 }
             }
             Send(touch.a, touch.bodyA, message, toA);

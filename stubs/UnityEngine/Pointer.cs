@@ -51,22 +51,6 @@ namespace UnityEngine
             Up(target);
         }
 
-        /// <summary>The pointer comes over the object: pointer enter goes to it and to every parent.</summary>
-        public static void Enter(GameObject target)
-        {
-            if (!Reachable(target)) return;
-            var data = Data(target);
-            foreach (var go in Chain(target)) Execute<IPointerEnterHandler>(go, data, (h, d) => h.OnPointerEnter(d));
-        }
-
-        /// <summary>The pointer leaves the object: pointer exit goes to it and to every parent.</summary>
-        public static void Exit(GameObject target)
-        {
-            if (target == null || !target.activeInHierarchy) return;
-            var data = Data(target);
-            foreach (var go in Chain(target)) Execute<IPointerExitHandler>(go, data, (h, d) => h.OnPointerExit(d));
-        }
-
         /// <summary>A tap on an object with a collider: OnMouseDown, OnMouseUp and OnMouseUpAsButton are sent to it.</summary>
         public static void ClickCollider(GameObject target)
         {

@@ -8,12 +8,8 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] int m_SortingOrder;
-        [SerializeField] string m_SortingLayerName = "Default";
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-        public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -64,13 +60,11 @@ namespace UnityEngine
         [SerializeField] float m_OrthographicSize = 5f;
         [SerializeField] float m_FieldOfView = 60f;
         [SerializeField] float m_Aspect = -1f;
-        [SerializeField] Color m_BackgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-        public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 
         /// <summary>Width over height: from the Screen unless set (ResetAspect returns to the Screen's).</summary>
         public float aspect
@@ -102,13 +96,6 @@ namespace UnityEngine
             float halfH = HalfHeight(local.z), halfW = halfH * aspect;
             float x = halfW == 0 ? 0 : local.x / halfW, y = halfH == 0 ? 0 : local.y / halfH;
             return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, local.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            float halfH = HalfHeight(position.z), halfW = halfH * aspect;
-            var local = new Vector3((position.x / Screen.width * 2f - 1f) * halfW, (position.y / Screen.height * 2f - 1f) * halfH, position.z);
-            return transform.position + transform.rotation * local;
         }
     }
 
