@@ -72,13 +72,12 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A value between minValue and maxValue; a change raises onValueChanged.</summary>
+    /// <summary>A value between 0 and maxValue; a change raises onValueChanged.</summary>
     public class Slider : Selectable
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] protected float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
@@ -89,7 +88,7 @@ namespace UnityEngine.UI
 
         void Set(float input)
         {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            float v = Mathf.Clamp(input, 0f, m_MaxValue);
             if (m_Value == v) return;
             m_Value = v;
             m_OnValueChanged.Invoke(v);
