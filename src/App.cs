@@ -29,6 +29,8 @@ public static class App
 	public static void AddReplayData (string name, DismountData data, bool withSort = false)
 	{
 		ReplaysData.Add (name, data);
+		if (withSort)
+			SortReplaysData ();
 	}
 
 	public static void SortReplaysData ()

@@ -56,6 +56,7 @@ public abstract class BaseMenuScreen : MonoBehaviour
 	{
 		Go.killAllTweensWithTarget(CanvasGroup);
 		CanvasGroup.alpha = 1;
+		CanvasGroup.interactable = false;
 
 		// Deactivation waits for the tween to complete, so a screen stays active during its
 		// fade-out.

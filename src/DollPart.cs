@@ -431,6 +431,7 @@ public class DollPart : GroundDedector
 			Debug.LogWarning("Springs count not equals durations count!");
 			return;
 		}
+		StopAllCoroutines();
  
 		StartCoroutine(SpringsCoroutine(springs, springsDurations));
 	}

@@ -79,6 +79,7 @@ public class FreeCoinsWindow : MonoBehaviour
         _onSuccesAction = onSuccesAction;
 
         IsVisible = true;
+        _watchButton.interactable = _cancelButton.interactable = true;
 
         gameObject.SetActive(true);
         transform.localScale = Vector3.zero;

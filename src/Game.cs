@@ -350,7 +350,7 @@ public class Game : MonoBehaviour
 			_powerBar.Value = 0;
 		});
 
-		_ejectButton.AddOnDownListener(Doll.Eject);
+		_ejectButton.AddOnDownListener(() => Doll.Eject());
 
 		_prevButton.onClick.AddListener(PrevPose);
 		_nextButton.onClick.AddListener(NextPose);

@@ -35,7 +35,8 @@ public class GoSplineQuadraticBezierSolver : AbstractGoSplineSolver
 			var g = 0.25f / a;
 			var h = d / ( 8.0f * Mathf.Pow( a, 1.5f ) );
 
-			return g * ( e * Mathf.Sqrt( f ) - b * Mathf.Sqrt( c ) ) + h * ( Mathf.Log( 2.0f * Mathf.Sqrt( a * f ) + e ) - Mathf.Log( 2.0f * Mathf.Sqrt( a * c ) + b ) );
+			// Collinear points give d = 0, and the log term then drops out (a log argument may be 0)
+			return g * ( e * Mathf.Sqrt( f ) - b * Mathf.Sqrt( c ) ) + ( d == 0 ? 0 : h * ( Mathf.Log( 2.0f * Mathf.Sqrt( a * f ) + e ) - Mathf.Log( 2.0f * Mathf.Sqrt( a * c ) + b ) ) );
 		}
 
 		return 2 * derivitive[0].magnitude;

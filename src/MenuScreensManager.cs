@@ -103,7 +103,7 @@ public class MenuScreensManager : MonoBehaviour
         Go.killAllTweensWithTarget(_whiteBack);
         Go.killAllTweensWithTarget(_backButton.transform);
 
-        if (screen.IsShowBackground && !_whiteBack.gameObject.activeSelf)
+        if (screen.IsShowBackground)
         {
             _whiteBack.gameObject.SetActive(true);
             Go.to(_whiteBack, _showTime, new GoTweenConfig().colorProp("color", new Color(_whiteBack.color.r, _whiteBack.color.g, _whiteBack.color.b, _backAlpha)).setEaseType(GoEaseType.CubicOut).setUpdateType(GoUpdateType.TimeScaleIndependentUpdate));

@@ -86,6 +86,7 @@ public class MessageBox : MonoBehaviour {
 			return;
 
 		_instance.gameObject.SetActive(true);
+		_instance._okButton.interactable = _instance._cancelButton.interactable = _instance._additionalButton.interactable = true;
 
 		_config = config != null ? config : new MessageBoxConfig();
 
@@ -242,6 +243,8 @@ public class MessageBox : MonoBehaviour {
 		// tween completes.
 		if(!gameObject.activeSelf)
 			return;
+		// The buttons stay off until the next Show, so a click during the hide can't run Hide and the actions again.
+		_okButton.interactable = _cancelButton.interactable = _additionalButton.interactable = false;
 
 		Go.to(_instance._black, _instance._hideTime, new GoTweenConfig()
 			.colorProp("color", _backColorTransparent, false)

@@ -69,6 +69,7 @@ public class MusicManager : MonoBehaviour
             if (_music.pitch != 1)
             {
                 _music.pitch = 1;
+                _music.volume = _baseMusicVolume * _musicVolume;
             }
 
             return;
@@ -114,7 +115,8 @@ public class MusicManager : MonoBehaviour
                     _trackIndexies.Add(i);
                 }
             }
-            _trackIndex = _trackIndexies[UnityEngine.Random.Range(0, _trackIndexies.Count)];
+            if (_trackIndexies.Count > 0)
+                _trackIndex = _trackIndexies[UnityEngine.Random.Range(0, _trackIndexies.Count)];
         }
 
         _instance._music.clip = _instance._tracks[_trackIndex];
@@ -139,7 +141,7 @@ public class MusicManager : MonoBehaviour
 
     static public void PauseMusic()
     {
-        _instance._music.Pause();
+        StopMusic(true);
     }
 
     static public void SetMusicVolume(float volume, float time)

@@ -126,7 +126,7 @@ public class MyButton : MonoBehaviour, IPointerClickHandler, IPointerUpHandler, 
         if (!IsEnabled)
             return;
 
-        foreach (var callback in _onClickListeners)
+        foreach (var callback in _onClickListeners.ToArray())
         {
             callback();
         }
@@ -137,7 +137,7 @@ public class MyButton : MonoBehaviour, IPointerClickHandler, IPointerUpHandler, 
         if (!IsEnabled)
             return;
 
-        foreach (var callback in _onUpListeners)
+        foreach (var callback in _onUpListeners.ToArray())
         {
             callback();
         }
@@ -148,7 +148,7 @@ public class MyButton : MonoBehaviour, IPointerClickHandler, IPointerUpHandler, 
         if (!IsEnabled)
             return;
 
-        foreach (var callback in _onDownListeners)
+        foreach (var callback in _onDownListeners.ToArray())
         {
             callback();
         }
@@ -159,7 +159,7 @@ public class MyButton : MonoBehaviour, IPointerClickHandler, IPointerUpHandler, 
         if (!IsEnabled)
             return;
 
-        foreach (var callback in _onEnterListeners)
+        foreach (var callback in _onEnterListeners.ToArray())
         {
             callback();
         }
@@ -170,7 +170,7 @@ public class MyButton : MonoBehaviour, IPointerClickHandler, IPointerUpHandler, 
         if (!IsEnabled)
             return;
 
-        foreach (var callback in _onExitListeners)
+        foreach (var callback in _onExitListeners.ToArray())
         {
             callback();
         }

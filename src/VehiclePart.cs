@@ -40,9 +40,9 @@ public class VehiclePart : GroundDedector
         if (joint == null)
             return;
 
-        // Half the vector to the connected body, added to this part's position at break time, puts
-        // the effect at the midpoint between the two bodies.
-        _breakPosition = (joint.connectedBody.transform.position - transform.position) * 0.5f;
+        // The midpoint between the two bodies, kept in this part's space, is where the effect goes at
+        // break time, however the part has turned by then.
+        _breakPosition = transform.InverseTransformPoint((joint.connectedBody.transform.position + transform.position) * 0.5f);
     }
 
     private void Start()
@@ -58,7 +58,7 @@ public class VehiclePart : GroundDedector
         // 10 * 2 = 20, and with mass 4 adds 1 for 21. A weaker break leaves just mass * 0.25.
         float particlesForce = Mathf.Clamp(
             breakForce / 10000000f - 110f, 0, float.MaxValue) * 2f + rigidbody.mass * 0.25f;
-        Vector3 particlesPos = transform.position + _breakPosition;
+        Vector3 particlesPos = transform.TransformPoint(_breakPosition);
 
         ParticleElement crash = ParticlesManager.Get(Vehicle.CrashParticleName);
         if (crash != null)

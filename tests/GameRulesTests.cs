@@ -52,6 +52,9 @@ public class GameRulesTests
         for (int i = 0; i < 120 && game.Doll.TotalFlipCount == 0; i++) { spine.angularVelocity = new Vector3(0, 0, 7); Engine.Frame(); }
         Assert.Equal(1, game.Doll.TotalFlipCount);
         Assert.Equal(200, game.ScorePanel.Scores[ScoreType.Flip]);
+        var arm = game.Doll.GetComponentsInChildren<DollPart>().First(p => p.name == "armLU");
+        arm.SetSpring(new[] { new JointSpring { spring = 7 } }, new[] { 1f });
+        for (int i = 0; i < 60; i++) { Engine.Frame(); Assert.Equal(7, arm.GetComponent<HingeJoint>().spring.spring); }
     }
 
     [Theory]

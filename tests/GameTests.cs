@@ -216,9 +216,12 @@ public class GameTests
     public void EjectThrowsTheDollOffItsHolders()
     {
         var game = GamePlay.Load(vehicle: "Shop Cart");
+        Do("click Canvas/Char");
+        Do("click " + Items + "2");
+        Do("click " + Box + "Ok", 1);
         GamePlay.StartDismount(game, 0);
         Engine.RunSeconds(0.1f);
-        Assert.True(game.Doll.IsHoldVehicle && Shown("Canvas/Eject"));
+        Assert.True(game.Doll.Name == "Zombie" && game.Doll.IsHoldVehicle && Shown("Canvas/Eject"));
         Do("click Canvas/Eject", 0.1f);
         Assert.False(game.Doll.IsHoldVehicle);
         Assert.True(game.Doll.TransformToFollow.GetComponent<Rigidbody>().velocity.y > 3);
@@ -300,6 +303,10 @@ public class GameTests
         Do("click Canvas/FreeCoinsWindow/Watch", 3.5f);
         Assert.Equal(coins + reward, App.UserData.Coins.Value);
         Assert.False(Shown("Canvas/FreeCoinsWindow") || Shown("Canvas/FreeCoins"));
+        TestHost.Field<FreeCoinsWindow>(game, "_freeCoinsWindow").Show(null);
+        Engine.RunSeconds(0.5f);
+        Do("click Canvas/FreeCoinsWindow/Cancel");
+        Assert.False(Shown("Canvas/FreeCoinsWindow"));
     }
 
     [Fact]

@@ -65,6 +65,14 @@ public class MenuTests
         Assert.True(Active(Main + "Sound/Off") && !Active(Main + "Sound/On") && !Music.isPlaying);
         Click(Main + "Sound");
         Assert.True(Music.isPlaying && App.UserData.Sound.Value);
+        var track = B.Clip("Track", 60);
+        typeof(MusicManager).GetField("_tracks", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Engine.Live<MusicManager>().Single(), new[] { track });
+        MusicManager.PlayMusic(0);
+        MusicManager.PlayMusic();
+        Assert.True(Music.isPlaying && Music.clip == track);
+        MusicManager.PauseMusic();
+        Engine.RunSeconds(0.5f);
+        Assert.False(Music.isPlaying || MusicManager.IsMusicPlaying);
     }
 
     [Fact]
@@ -274,5 +282,11 @@ public class MenuTests
         Click(Box + "Ok");
         MessageBox.Show("three");
         Assert.Equal(("three", Sl.GetValue("OK"), false), (Dialog, ok(), Active(Box + "Cancel")));
+        Click(Box + "Ok");
+        int oks = 0;
+        MessageBox.Show("four", new MessageBoxConfig().SetOkAction(text => oks++));
+        Click(Box + "Ok", 0.1f);
+        Click(Box + "Ok");
+        Assert.Equal((1, false), (oks, MessageBox.IsShowing));
     }
 }

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.Serialization;
 using PlayerPrefsExtended;
 using ReplaySystem;
 using ReplaySystem.Models;
@@ -191,6 +192,10 @@ public class RulesTests
         Assert.Equal((typeof(Transform), 1.5f, "Hit", (object)3), (loaded.Curves[0].Type, loaded.Curves[0].Keys[0].Value, loaded.Events[0].MethodName, loaded.Events[0].MethodParameter));
         var add = ReplayManager.LoadReplayAdditionalData<DismountData>("My replay");
         Assert.Equal(("Level", 2, "Car", "TNT"), (add.LevelName, add.PoseIndex, add.VehicleName, add.PropNames[0]));
+        File.Copy(Path.Combine(dir, "My replay.add"), Path.Combine(dir, "Swapped.rpl"));
+        File.Copy(Path.Combine(dir, "My replay.rpl"), Path.Combine(dir, "Swapped.add"));
+        Assert.Throws<SerializationException>(() => ReplayManager.LoadReplay("Swapped"));
+        Assert.Throws<SerializationException>(() => ReplayManager.LoadReplayAdditionalData<DismountData>("Swapped"));
         ReplayManager.DeleteReplay("My: replay!");
         Assert.Empty(Directory.GetFiles(dir, "My replay.*"));
         Assert.Null(ReplayManager.LoadReplay("My replay"));

@@ -2,6 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using ReplaySystem.Models;
 using System.Collections.Generic;
@@ -265,7 +267,7 @@ namespace ReplaySystem
             name = CorrectName(name);
             using (FileStream fileStream = File.Open(Application.persistentDataPath + "/" + name + ".rpl", FileMode.Open))
             {
-                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new ReplayBinder(typeof(Replay)) };
                 Debug.Log("LOAD REPLAY " + name);
                 return (Replay)binaryFormatter.Deserialize(fileStream);
             }
@@ -284,7 +286,7 @@ namespace ReplaySystem
             name = CorrectName(name);
             using (FileStream fileStream = File.Open(Application.persistentDataPath + "/" + name + ".add", FileMode.Open))
             {
-                BinaryFormatter binaryFormatter = new BinaryFormatter();
+                BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new ReplayBinder(typeof(T)) };
                 Debug.Log("LOAD REPLAY ADDITIONAL DATA " + name);
                 return (T)binaryFormatter.Deserialize(fileStream);
             }
@@ -530,5 +532,36 @@ namespace ReplaySystem
             }
         }
         #endregion
+
+        /// <summary>
+        /// Lets a loaded file build only the saved type and the types of its serialized fields
+        /// (a Type field comes as UnitySerializationHolder), so a file from elsewhere can't build others
+        /// </summary>
+        private class ReplayBinder : SerializationBinder
+        {
+            private readonly List<Type> _types = new List<Type> { Type.GetType("System.UnitySerializationHolder") };
+
+            public ReplayBinder(Type type)
+            {
+                Add(type);
+            }
+
+            private void Add(Type type)
+            {
+                if (type.IsArray) type = type.GetElementType();
+                if (type == typeof(object) || _types.Contains(type)) return;
+                _types.Add(type);
+                foreach (var argument in type.GetGenericArguments()) Add(argument);
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!field.IsNotSerialized) Add(field.FieldType);
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = _types.Find(t => t.FullName == typeName && t.Assembly.GetName().Name == new AssemblyName(assemblyName).Name);
+                if (type == null) throw new SerializationException("A replay file can't hold " + typeName);
+                return type;
+            }
+        }
     }
 }

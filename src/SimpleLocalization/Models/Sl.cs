@@ -334,7 +334,7 @@ namespace SimpleLocalization.Models
             base_ru.SetValue("Vehicle Breaking Score", "Счёт Поломок Транспорта:");
             //SlDialog
             base_en.SetValue("OK", "确认");
-            base_ru.SetValue("OK", "确认");
+            base_ru.SetValue("OK", "ОК");
             base_en.SetValue("Cancel", "取消");
             base_ru.SetValue("Cancel", "Отмена");
             base_en.SetValue("Resume", "恢复");
