@@ -774,11 +774,11 @@ public class Game : MonoBehaviour
 			_powerBar.gameObject.SetActive(false);
 		}));
 
-		bool gc = Goal != null && Goal.CheckForComplete();
+		bool goalCompleted = Goal != null && Goal.CheckForComplete();
 
 		Goal newGoal = null;
 
-		if (gc)
+		if (goalCompleted)
 		{
 			App.UserData.GoalIndex.SetAndSave(App.UserData.GoalIndex.Value + 1);
 			newGoal = App.UserData.GoalIndex.Value < App.Goals.Count
@@ -790,7 +790,7 @@ public class Game : MonoBehaviour
 			}
 		}
 
-		_endScreen.Show(Doll, Vehicle, _scorePanel.Scores, Goal, gc, newGoal);
+		_endScreen.Show(Doll, Vehicle, _scorePanel.Scores, Goal, goalCompleted, newGoal);
 
 		App.TweenToLeft(_pauseButton.transform);
 		if (_ejectButton.gameObject.activeSelf)
@@ -798,7 +798,7 @@ public class Game : MonoBehaviour
 			App.TweenToLeft(_ejectButton.transform);
 		}
 
-		if (gc || Goal == null || Goal.InOneDismount)
+		if (goalCompleted || Goal == null || Goal.InOneDismount)
 		{
 			App.UserData.GoalValue.Set(0f);
 		}
