@@ -39,10 +39,10 @@ public class Doll : BaseShopElement
 	private float _screamPitch;
 
 	[Space (10)] // отступ в инспекторе юнити
-	public UnityEngine.Transform ArrowStart; // точка начала стрелы
-	public UnityEngine.Transform ArrowEnd; // точка конца стрелы, она двигается со cтрелой, от точки начала к концу
+	public Transform ArrowStart; // точка начала стрелы
+	public Transform ArrowEnd; // точка конца стрелы, она двигается со cтрелой, от точки начала к концу
 	public int HoldersBreakForce = 100;
-	public UnityEngine.Transform[] Holders;
+	public Transform[] Holders;
 	public AudioSource ScreamSound;
 	public float ScreamSoundMinPitch = 0.75f; // минимальный питч(тон) крика
 	public float ScreamSoundMaxPitch = 1; // максимальный питч(тон) крика
@@ -80,11 +80,11 @@ public class Doll : BaseShopElement
 		FindParts(transform); // find all the bones and put up into a dictionary
 
 		// all the parts are ready for the game
-		foreach (var item in _parts.Values)
+		foreach (var part in _parts.Values)
 		{
-			item.Init(this);
-			item.Hit += PartOnHit;
-			item.Tear += PartOnTear;
+			part.Init(this);
+			part.Hit += PartOnHit;
+			part.Tear += PartOnTear;
 		}
 
 		// transform to follow with the camera during the haos time
@@ -155,11 +155,11 @@ public class Doll : BaseShopElement
 		if (!IsGrounded && (Time.time - _startAirTime > 0.5f)) // если не на земле 0.5 секунды
 		{
 			_startAirTime = Time.time; // каждый 0.5 секунды
-			var name = "air";
+			var scoreName = "air";
 			if (_airCount > 0)
-				name = name + " x" + (_airCount + 1); // add multiple
+				scoreName = scoreName + " x" + (_airCount + 1); // add multiple
 			if (Game.Instanse != null)
-				Game.Instanse.ScorePanel.AddScore(Mathf.RoundToInt(AirScore * (1 + _airCount)), ScoreType.Air, name); // добавим очков
+				Game.Instanse.ScorePanel.AddScore(Mathf.RoundToInt(AirScore * (1 + _airCount)), ScoreType.Air, scoreName); // добавим очков
 			_airCount++; // увеличивается флаг количества полетов в прыжках
             if (_airCount == UnityEngine.Random.Range(2, 4) && Behaviour == DollBehaviourType.Fly) // если прыжков было 2 или 3, то кукла кричит
                 Scream(UnityEngine.Random.Range(ScreamSoundMinPitch, ScreamSoundMaxPitch));
@@ -183,11 +183,11 @@ public class Doll : BaseShopElement
 		if (Mathf.Abs(_rotation) > 360 && !TearedParts.Contains(Spine3) && !TearedParts.Contains(Spine2)) // если 360 градусов и позвоночная кость не разбита
 		{
 			_rotation = 0; // нулевое значение вращения начинают считать после добавления очков и сбрасывания
-			var name = "flip";
+			var scoreName = "flip";
 			if (TotalFlipCount > 0)
-				name = name + " x" + (TotalFlipCount + 1); // add multiple
+				scoreName = scoreName + " x" + (TotalFlipCount + 1); // add multiple
 			if (Game.Instanse != null)
-				Game.Instanse.ScorePanel.AddScore(Mathf.RoundToInt(FlipScore * (1 + TotalFlipCount)), ScoreType.Flip, name); // добавим очков
+				Game.Instanse.ScorePanel.AddScore(Mathf.RoundToInt(FlipScore * (1 + TotalFlipCount)), ScoreType.Flip, scoreName); // добавим очков
 			TotalFlipCount++; // увеличивается количество фликов
 			if (Game.Instanse != null && Game.Instanse.Goal != null && Game.Instanse.Goal.Type == GoalType.Flips)
 				App.UserData.GoalValue.Add(1);
@@ -226,19 +226,19 @@ public class Doll : BaseShopElement
 			}
 			else
 			{
-				bool isGrounded = false;
+				bool isGroundNear = false;
 				// проверим все коллайдеры из сферы радиусом 1.6 метров вокруг головы, смещенной по скорости спинной кости на 0.5 
 				Collider[] colliders = Physics.OverlapSphere(_parts[Head].transform.position + _parts[Spine1].Rigidbody.velocity * 0.5f, 1.6f);
 				foreach (Collider col in colliders)
 				{
 					if (col.GetComponent<Ground>() == null) // если один из коллайдеров не принадлежит к Ground
 						continue;
-					isGrounded = true;
+					isGroundNear = true;
 					break;
 				}
 
 				// последует проверка в зависимости от условий
-				if (!isGrounded && !IsGrounded) // если рядом нет Ground и кукла в воздухе
+				if (!isGroundNear && !IsGrounded) // если рядом нет Ground и кукла в воздухе
 				{
 					SetBehaviour(DollBehaviourType.Fly);
 				}
@@ -315,8 +315,8 @@ public class Doll : BaseShopElement
 	private void OnDestroy()
 	{
 		Go.killAllTweensWithTarget(this);
-		foreach (var item in _parts.Values)
-			item.Hit -= PartOnHit;
+		foreach (var part in _parts.Values)
+			part.Hit -= PartOnHit;
 	}
 
 	public float TimeScale
@@ -677,12 +677,12 @@ public class Doll : BaseShopElement
 	/// <summary>
 	/// Find parts in doll  
 	/// </summary>
-	private void FindParts(Transform trnsfrm)
+	private void FindParts(Transform parent)
 	{
-		for (int i = 0, icnt = trnsfrm.childCount; i < icnt; i++)
+		for (int i = 0, childCount = parent.childCount; i < childCount; i++)
 		{
 			// take doll part and put up into its name dictionary
-			DollPart part = trnsfrm.GetChild(i).GetComponent<DollPart>();
+			DollPart part = parent.GetChild(i).GetComponent<DollPart>();
 			if (part == null)
 			{
 				continue;
