@@ -125,7 +125,7 @@ public class DollPart : GroundDedector
         if (_joint == null || Doll.TearBloodPrefab == null)
             return;
  
-        _tearBlood = Instantiate(Doll.TearBloodPrefab) as ParticleSystem;
+        _tearBlood = Instantiate(Doll.TearBloodPrefab);
         _tearBlood.name = "tear blood";
 		_tearBlood.transform.position = transform.position;
 		// The two emitters always face opposite ways. For a Leg, the part-side emitter keeps the
@@ -140,7 +140,7 @@ public class DollPart : GroundDedector
 		}
 		_tearBlood.transform.SetParent(transform);
  
-        _parentTearBlood = Instantiate(Doll.TearBloodPrefab) as ParticleSystem;
+        _parentTearBlood = Instantiate(Doll.TearBloodPrefab);
         _parentTearBlood.name = name + " tear blood";
 		_parentTearBlood.transform.position = transform.position;
 		if (_desc == "Leg")
@@ -218,11 +218,11 @@ public class DollPart : GroundDedector
 			return;
  
 		// Hit sound
-		float twoOneVolume = (damage * 0.6f) / Doll.DamageToBrake;
-		if (twoOneVolume > 0.1f)
+		float hitVolume = (damage * 0.6f) / Doll.DamageToBrake;
+		if (hitVolume > 0.1f)
 		{
 			
-			_bodyHit.Play(twoOneVolume);
+			_bodyHit.Play(hitVolume);
 		}
  
 		// Raw damage is tested before the MinDamage check, so a bone can show even when no flash
@@ -272,7 +272,7 @@ public class DollPart : GroundDedector
 			{
 				// With BloodStrenght 100, bloodAmount 1, damage 60 and multiplier 1.5, the
 				// strength is 100·60·2.5/10000 = 1.5.
-				float particlesStrenght = (Doll.BloodStrenght * bloodAmount * damage * (1 + _damageMultiplier*1)) /  10000;
+				float particlesStrenght = (Doll.BloodStrenght * bloodAmount * damage * (1 + _damageMultiplier)) /  10000;
 				parameters += particlesStrenght;
 				for (int i = 0; i < positions.Length; i++)
 				{
@@ -310,21 +310,21 @@ public class DollPart : GroundDedector
 			return;
 		
 		// The first field is the strength, and each later field holds one contact position.
-		string[] datas = parameters.Split(new [] { '_' });
+		string[] fields = parameters.Split(new [] { '_' });
 		
-		float particlesStrenght = float.Parse(datas[0]); 
+		float particlesStrenght = float.Parse(fields[0]); 
 		
 		var particleElement = 
 			ParticlesManager.Get(Doll.BloodParticlesName);
 		
 		if (particleElement != null)
 		{
-			for (int i = 1; i < datas.Length; i++)
+			for (int i = 1; i < fields.Length; i++)
 			{
-				string[] positionParams = datas[i].Split(new [] { ';' });
-				Vector3 positions = new Vector3(float.Parse(positionParams[0]),float.Parse(positionParams[1]), float.Parse(positionParams[2]));
+				string[] positionParams = fields[i].Split(new [] { ';' });
+				Vector3 position = new Vector3(float.Parse(positionParams[0]),float.Parse(positionParams[1]), float.Parse(positionParams[2]));
 				
-				particleElement.Emit(positions, 0, particlesStrenght);
+				particleElement.Emit(position, 0, particlesStrenght);
 			}
 		}
 	}
