@@ -98,8 +98,8 @@ public class DollPose : ScriptableObject
         // "arrow" exists under the doll.
         for (int i = 0; i < _names.Count; i++)
         {
-            string name = _names[i];
-            Transform child = GetChild(doll.transform, name);
+            string partName = _names[i];
+            Transform child = GetChild(doll.transform, partName);
 
             if (child == null)
                 continue;
