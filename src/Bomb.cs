@@ -92,7 +92,7 @@ public class Bomb : MonoBehaviour
         if (Game.Instanse != null)
         {
             if (Game.Instanse.ReplayManager.IsRecording)
-                Game.Instanse.ReplayManager.AddEvent(ReplayManager.GetGameObjectPath(this.transform), "Blow", 
+                Game.Instanse.ReplayManager.AddEvent(ReplayManager.GetGameObjectPath(transform), "Blow", 
                     Game.Instanse.ReplayManager.RecordTime);
         }
     }
@@ -109,20 +109,20 @@ public class Bomb : MonoBehaviour
 
         _isBlowed = true;
 
-        StartCoroutine(Delayed(new Action(() => { Blow(0); }), delay));
+        StartCoroutine(Delayed(() => { Blow(0); }, delay));
     }
 
     IEnumerator BlowCoroutine()
     {
         float time = 0;
-        float ti = 0;
+        float progress = 0;
 
        _pos = transform.position;
 
         while (time < _blowTime)
         {
-            ti = time / _blowTime;
-            _radius = Mathf.Lerp(0, _blowRadius, ti);
+            progress = time / _blowTime;
+            _radius = Mathf.Lerp(0, _blowRadius, progress);
 
             var colliders = Physics.OverlapSphere(_pos, _radius);
 
@@ -132,7 +132,7 @@ public class Bomb : MonoBehaviour
                 if (body == null || body == rigidbody)
                     continue;
 
-                _force = Mathf.Lerp(_blowForce, 0, ti);
+                _force = Mathf.Lerp(_blowForce, 0, progress);
 
                 body.AddExplosionForce(_force, _pos, _radius, 0.25f, ForceMode.Impulse);
 
@@ -196,9 +196,9 @@ public class Bomb : MonoBehaviour
             return;
         }
 
-        if (_replayManager.ReplayTime < _blowTimeForReplay && !this.Renderer.enabled)
+        if (_replayManager.ReplayTime < _blowTimeForReplay && !Renderer.enabled)
         {
-            this.Renderer.enabled = true;
+            Renderer.enabled = true;
         }
     }
 
@@ -228,6 +228,6 @@ public class Bomb : MonoBehaviour
     void OnStartDismount()
     {
         if (_blowTimer > 0)
-            StartCoroutine(Delayed(new Action(() => { if (!_isBlowed) Blow(0); }), _blowTimer));
+            StartCoroutine(Delayed(() => { if (!_isBlowed) Blow(0); }, _blowTimer));
     }
 }
