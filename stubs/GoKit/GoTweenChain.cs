@@ -55,8 +55,8 @@ public class GoTweenChain : AbstractGoTween
             var tween = item.tween as GoTween;
             if (tween != null && tween.isAlive && ReferenceEquals(tween.target, target))
                 result.Add(tween);
-            else if (item.tween is GoTweenChain && item.tween.isAlive)
-                ((GoTweenChain)item.tween).addTweensWithTarget(target, result);
+            else if (item.tween is GoTweenChain chain && chain.isAlive)
+                chain.addTweensWithTarget(target, result);
         }
     }
 

@@ -132,7 +132,7 @@ namespace UnityEngine
             if (scale <= 0f) return;
             Vector2 direction = point - ((Vector2)explosionPosition - Vector2.up * upwardsModifier);
             direction = direction.sqrMagnitude > 1e-12f ? direction.normalized : Vector2.up;
-            AddForceAtPosition((Vector3)(direction * explosionForce * scale), new Vector3(point.x, point.y, explosionPosition.z), mode);
+            AddForceAtPosition(direction * explosionForce * scale, new Vector3(point.x, point.y, explosionPosition.z), mode);
         }
     }
 
