@@ -407,17 +407,17 @@ namespace UnityEngine
             foreach (var c in src.m_Components)
             {
                 if (c is Transform || c.m_Destroyed) continue;
-                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
-                nc.m_GameObject = go;
-                go.m_Components.Add(nc);
-                map[c] = nc;
-                ComponentAdded(nc);
+                var clone = (Component)Activator.CreateInstance(c.GetType(), true);
+                clone.m_GameObject = go;
+                go.m_Components.Add(clone);
+                map[c] = clone;
+                ComponentAdded(clone);
             }
             foreach (var child in src.transform.m_Children)
             {
-                var cg = CloneObject(child.gameObject, map);
-                cg.transform.m_Parent = t;
-                t.m_Children.Add(cg.transform);
+                var childClone = CloneObject(child.gameObject, map);
+                childClone.transform.m_Parent = t;
+                t.m_Children.Add(childClone.transform);
             }
             return go;
         }
