@@ -18,9 +18,9 @@ public class CenterOfMassSetter : MonoBehaviour
 	{
 		if (_center == null) return;
 
-		Color col = Color.magenta;
-		col.a = 0.5f;
-		Gizmos.color = col;
+		Color color = Color.magenta;
+		color.a = 0.5f;
+		Gizmos.color = color;
 		Gizmos.DrawWireSphere(_center.transform.position, 0.15f);
 	}
 }

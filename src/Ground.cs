@@ -50,7 +50,7 @@ public class Ground : MonoBehaviour
         if (collision.gameObject.GetComponent<Bomb>())
             particlesForce *= 0.1f;
 
-        string strParticlesForce = particlesForce.ToString();
+        string parameters = particlesForce.ToString();
 
         // At most three contact points are used, and each one is both emitted and appended to the
         // event text as "_x;y;z".
@@ -58,13 +58,13 @@ public class Ground : MonoBehaviour
         {
             dust.Emit(collision.contacts[i].point, 0, particlesForce);
 
-            strParticlesForce += "_" + collision.contacts[i].point.x + ";" +
+            parameters += "_" + collision.contacts[i].point.x + ";" +
                 collision.contacts[i].point.y + ";" +
                 collision.contacts[i].point.z;
         }
 
         if (Game.Instanse != null && Game.Instanse.ReplayManager.IsRecording)
-            Game.Instanse.ReplayManager.AddEvent(_path, "ShowDust", strParticlesForce);
+            Game.Instanse.ReplayManager.AddEvent(_path, "ShowDust", parameters);
     }
 
     public void ShowDust(string parameters)
@@ -73,17 +73,17 @@ public class Ground : MonoBehaviour
         if (dust == null)
             return;
 
-        var tmp = parameters.Split('_');
-        var particlesForce = float.Parse(tmp[0]);
+        var fields = parameters.Split('_');
+        var particlesForce = float.Parse(fields[0]);
 
         // Index 0 holds the strength, so every later part is one recorded point.
-        for (int i = 1; i < tmp.Length; i++)
+        for (int i = 1; i < fields.Length; i++)
         {
-            var checkstmp = tmp[i].Split(';');
+            var coordinates = fields[i].Split(';');
             var particlesPos = new Vector3(
-            float.Parse(checkstmp[0]),
-            float.Parse(checkstmp[1]),
-            float.Parse(checkstmp[2]));
+            float.Parse(coordinates[0]),
+            float.Parse(coordinates[1]),
+            float.Parse(coordinates[2]));
 
             dust.Emit(particlesPos, 0, particlesForce);
         }

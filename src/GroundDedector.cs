@@ -40,17 +40,17 @@ public class GroundDedector : MonoBehaviour
         if (joint.connectedBody == null)
             return;
 
-        GroundDedector dedector = joint.connectedBody.GetComponent<GroundDedector>();
+        GroundDedector connectedDetector = joint.connectedBody.GetComponent<GroundDedector>();
         
-        if (dedector == null)
+        if (connectedDetector == null)
             return;
 
         // Both ends hold the same GdLink, so the walk can cross the joint from either side, and
         // one visited id covers both directions.
-        var record = new GdLink(joint, dedector, this);
+        var link = new GdLink(joint, connectedDetector, this);
 
-        dedector._links.Add(record);
-        _links.Add(record);
+        connectedDetector._links.Add(link);
+        _links.Add(link);
     }
 
     protected virtual void OnCollisionEnter(Collision collision)
