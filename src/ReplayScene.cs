@@ -93,9 +93,9 @@ public class ReplayScene : MonoBehaviour
 			prop.transform.position = level.PropPlaceholders[i].transform.position;
 			prop.transform.parent = transform;
 			prop.name = "prop" + i;
-			var rigidbodys = prop.GetComponentsInChildren<Rigidbody>();
-			for (int j = 0; j < rigidbodys.Length; j++)
-				rigidbodys[j].isKinematic = true;
+			var rigidbodies = prop.GetComponentsInChildren<Rigidbody>();
+			for (int j = 0; j < rigidbodies.Length; j++)
+				rigidbodies[j].isKinematic = true;
 		}
 
 		level.SpawnForReplay(data.SpawnedIds);
@@ -124,9 +124,9 @@ public class ReplayScene : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 
-		var avs = FindObjectsOfType<AngularVelocity>();
-		for (int i = 0; i < avs.Length; i++)
-			avs[i].enabled = false;
+		var angularVelocities = FindObjectsOfType<AngularVelocity>();
+		for (int i = 0; i < angularVelocities.Length; i++)
+			angularVelocities[i].enabled = false;
 
 		_particles = FindObjectsOfType<ParticleSystem>();
 		_controlsPosition = _controls.transform.position;

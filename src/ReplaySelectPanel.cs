@@ -115,12 +115,12 @@ public class ReplaySelectPanel : MonoBehaviour
         int i = 0;
         foreach (var data in App.ReplaysData)
         {
-            var ins = (ReplayScrollElement)Instantiate(_elementPrefab);
-            ins.transform.SetParent(_content);
-            ins.transform.localScale = Vector3.one;
-            _elements[i] = ins;
+            var element = Instantiate(_elementPrefab);
+            element.transform.SetParent(_content);
+            element.transform.localScale = Vector3.one;
+            _elements[i] = element;
 
-            ins.Init(this, data.Key, data.Value);
+            element.Init(this, data.Key, data.Value);
 
             i++;
         }

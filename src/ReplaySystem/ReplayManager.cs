@@ -442,13 +442,13 @@ namespace ReplaySystem
                 return;
             }
             ReplayEvent replayEvent = Replay.Events[index];
-            Transform obj = transform.Find(replayEvent.GameObjectPath);
-            if (obj == null)
+            Transform target = transform.Find(replayEvent.GameObjectPath);
+            if (target == null)
             {
                 Debug.LogWarning("Can't play event " + replayEvent.MethodName + ". Can't find " + replayEvent.GameObjectPath);
                 return;
             }
-            obj.SendMessage(replayEvent.MethodName, replayEvent.MethodParameter);
+            target.SendMessage(replayEvent.MethodName, replayEvent.MethodParameter);
         }
 
         /// <summary>
