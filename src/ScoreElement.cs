@@ -41,15 +41,15 @@ public class ScoreElement : MonoBehaviour
     {
         _text.text = desc;
 
-        Color myColor = _text.color;
-        Color startColor = myColor;
+        Color shownColor = _text.color;
+        Color startColor = shownColor;
         startColor.a = 0;
         _text.color = startColor;
 
-        var tween1 = new GoTween(_text, fadeInTime, new GoTweenConfig().colorProp("color", myColor).setEaseType(GoEaseType.Linear));
-        var tween2 = new GoTween(_text, fadeOutTime, new GoTweenConfig().colorProp("color", startColor).setEaseType(GoEaseType.Linear).onComplete((tween) => Destroy(_text.gameObject)));
-        tween1.autoRemoveOnComplete = tween2.autoRemoveOnComplete = true;
-        new GoTweenChain().append(tween1).appendDelay(duration).append(tween2).play();
+        var fadeInTween = new GoTween(_text, fadeInTime, new GoTweenConfig().colorProp("color", shownColor).setEaseType(GoEaseType.Linear));
+        var fadeOutTween = new GoTween(_text, fadeOutTime, new GoTweenConfig().colorProp("color", startColor).setEaseType(GoEaseType.Linear).onComplete((tween) => Destroy(_text.gameObject)));
+        fadeInTween.autoRemoveOnComplete = fadeOutTween.autoRemoveOnComplete = true;
+        new GoTweenChain().append(fadeInTween).appendDelay(duration).append(fadeOutTween).play();
 
         _text.transform.localScale = Vector3.one * 0.5f;
         Go.to(_text.transform, fadeInTime, new GoTweenConfig().scale(1).setEaseType(GoEaseType.BackOut));

@@ -74,10 +74,10 @@ public class ScorePanel : MonoBehaviour
         // the key exists.
         Scores = new Dictionary<ScoreType, int>();
 
-        foreach (string s in Enum.GetNames(typeof (ScoreType)))
+        foreach (string scoreTypeName in Enum.GetNames(typeof (ScoreType)))
         {
             Scores.Add(
-                (ScoreType) Enum.Parse(typeof (ScoreType), s),
+                (ScoreType) Enum.Parse(typeof (ScoreType), scoreTypeName),
                 0);
         }
     }
