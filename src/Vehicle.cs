@@ -170,10 +170,10 @@ public class Vehicle : BaseShopElement
             (wheel1, wheel2) => wheel1.AngularSpeed.CompareTo(wheel2.AngularSpeed)
             );
 
-        VehicleWheel lastTask = _notBrokentorquedWheels[0];
+        VehicleWheel slowestWheel = _notBrokentorquedWheels[0];
 
         // For example, AngularSpeed 5 with a motor targetVelocity of 600 gives 5 * 60 / 600 = 0.5.
-        _engineAudioValue = lastTask.AngularSpeed * 60 / lastTask.HingeJoint.motor.targetVelocity;
+        _engineAudioValue = slowestWheel.AngularSpeed * 60 / slowestWheel.HingeJoint.motor.targetVelocity;
     }
 
     public void StartSimulate(float dismountPower)
@@ -257,7 +257,7 @@ public class Vehicle : BaseShopElement
         {
             // The force fades linearly. With 10 frames, step 0 gets full force and step 9 gets a
             // tenth, and it never reaches zero.
-            _pushBody.AddForce(force * Mathf.Lerp(1f, 0f, (float) i / (float) frames));
+            _pushBody.AddForce(force * Mathf.Lerp(1f, 0f, (float) i / frames));
             yield return new WaitForFixedUpdate();
         }
     }

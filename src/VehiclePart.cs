@@ -76,13 +76,13 @@ public class VehiclePart : GroundDedector
         if (_crashAudio != null)
             _crashAudio.Play(particlesForce * 0.125f);
 
-        string strParticlesForce = particlesForce.ToString();
+        string crashParameters = particlesForce.ToString();
 
         // The event text has the form "force_x;y;z", which ShowCrash splits on '_' and then ';'.
-        strParticlesForce += "_" + particlesPos.x + ";" + particlesPos.y + ";" + particlesPos.z;
+        crashParameters += "_" + particlesPos.x + ";" + particlesPos.y + ";" + particlesPos.z;
 
         if (Game.Instanse != null && Game.Instanse.ReplayManager.IsRecording)
-            Game.Instanse.ReplayManager.AddEvent(_path, "ShowCrash", strParticlesForce);
+            Game.Instanse.ReplayManager.AddEvent(_path, "ShowCrash", crashParameters);
     }
 
     public void ShowCrash(string parameters)
@@ -93,14 +93,14 @@ public class VehiclePart : GroundDedector
 
         // The position is taken as recorded, in world space, not relative to where this part is
         // now.
-        var tmp = parameters.Split('_');
-        var particlesForce = float.Parse(tmp[0]);
+        var forceAndPosition = parameters.Split('_');
+        var particlesForce = float.Parse(forceAndPosition[0]);
 
-        var checkstmp = tmp[1].Split(';');
+        var coordinates = forceAndPosition[1].Split(';');
         var particlesPos = new Vector3(
-            float.Parse(checkstmp[0]),
-            float.Parse(checkstmp[1]),
-            float.Parse(checkstmp[2]));
+            float.Parse(coordinates[0]),
+            float.Parse(coordinates[1]),
+            float.Parse(coordinates[2]));
 
         crash.Emit(particlesPos, 0, particlesForce);
     }
