@@ -27,7 +27,7 @@ public class ParallaxBackGenerator : MonoBehaviour
     {
         for (int i = 0; i < _count; i++)
         {
-            var parallaxObj = (Parallax)Instantiate(_paralaxElementPrefab);
+            var parallaxObj = Instantiate(_paralaxElementPrefab);
             parallaxObj.Strength = Random.Range(_min, _max);
             parallaxObj.ZCoeff = _zCoeff;
 
