@@ -1,4 +1,4 @@
-// Tests of the rules the Game scene's jobs rest on, in the Game scene: Doll's scoring, DollPart's damage
+// Tests of the rules the Game scene rests on, in the Game scene: Doll's scoring, DollPart's damage
 // thresholds, GroundDedector's walk, Vehicle's engine and broken parts, Bomb's chain, Level's spawns,
 // ScorePanel's goal feeding and popups, EndScreen's stats and coins, and goals at the end of a dismount.
 using System;

@@ -1,4 +1,4 @@
-// Tests of the Game scene's jobs (9, 15-26 of PLAN.md) through the example's scenes, and GamePlay, the shared
+// Tests of the Game scene through the example's scenes, and GamePlay, the shared
 // helper that loads a level as a new install and starts a dismount behind the integrity check.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Tests of the Menu scene (jobs 1-8, 10, 12-14): the example's scene, clicks by path, then what the game's code
+// Tests of the Menu scene: the example's scene, clicks by path, then what the game's code
 // computed (catalogue, time scale, PlayerPrefs after a restart, dialogs, files, links); then the dialog rules.
 using System;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-// Tests of the Replay scene (jobs 11, 27-30 of PLAN.md) on a dismount recorded behind the integrity check, then
+// Tests of the Replay scene on a dismount recorded behind the integrity check, then
 // the rules they rest on: the recorder, PlayEvent, the save dialog's branches and the dialog's input filter.
 using System;
 using System.IO;
@@ -32,7 +32,7 @@ public class ReplayTests
         Assert.True(GamePlay.RunToEnd(game));
     }
 
-    // Job 27: from the Game's REPLAY button; the recorded paths all find their objects; the controls; exit to the Game.
+    // From the Game's REPLAY button; the recorded paths all find their objects; the controls; exit to the Game.
     [Fact]
     public void LastDismountIsRebuiltAndItsControlsWork()
     {
@@ -83,7 +83,7 @@ public class ReplayTests
         Assert.Equal("Game", Application.loadedLevelName);
     }
 
-    // Job 11: a saved replay (after a restart) from the Menu's Replays screen, played to its end; exit to the Menu.
+    // A saved replay (after a restart) from the Menu's Replays screen, played to its end; exit to the Menu.
     [Fact]
     public void SavedReplayIsWatchedFromTheMenuToItsEnd()
     {
@@ -110,7 +110,7 @@ public class ReplayTests
         Assert.Equal("Menu", Application.loadedLevelName);
     }
 
-    // Job 28: saved under a name, the save button hides and the Replays screen lists it after a restart.
+    // Saved under a name, the save button hides and the Replays screen lists it after a restart.
     [Fact]
     public void SavedUnderANameItIsListedAfterARestart()
     {
@@ -127,7 +127,7 @@ public class ReplayTests
         Assert.Equal("My dismount", Text("Canvas/ReplaysScreen/ReplaySelectPanel/Content/Replay(Clone)/Content/Name"));
     }
 
-    // Job 29: a confirmation, then the replay recorded from its start for its length (scaled time), the metadata and
+    // A confirmation, then the replay recorded from its start for its length (scaled time), the metadata and
     // the sharing dialog; the controls hide while it records and come back.
     [Fact]
     public void SharingRecordsTheReplayForItsLengthThenOpensTheSharingDialog()
@@ -156,7 +156,7 @@ public class ReplayTests
         Assert.True(Active("Canvas/Controls") && Active("Canvas/Share") && Time.timeScale == 0);
     }
 
-    // Job 30: Russian texts on a Russian, Ukrainian or Belarusian system (built with the scene and in the dialog);
+    // Russian texts on a Russian, Ukrainian or Belarusian system (built with the scene and in the dialog);
     // SlText labels follow a language change.
     [Theory]
     [InlineData("ru_RU.UTF-8")]
