@@ -72,9 +72,9 @@ public static partial class Content
                 B.Go("Marker", spot.transform, 0, 1).AddComponent<SpriteRenderer>().sprite = B.Sprite("placeholder");
                 spot.AddComponent<PropPlaceholder>();
             }
-            var drop = B.Go("Spawner", root.transform, spawnerX, spawnerY).AddComponent<Spawner>();
-            B.Set(B.Set(B.Set(drop, "_prefabs", new[] { bomb }), "_amount", 4), "_zone", new Vector2(4, 1));
-            B.Set(B.Set(B.Set(drop, "_minDelay", 0.2f), "_maxDelay", 1f), "_maxStartSpeed", 5f);
+            var spawner = B.Go("Spawner", root.transform, spawnerX, spawnerY).AddComponent<Spawner>();
+            B.Set(B.Set(B.Set(spawner, "_prefabs", new[] { bomb }), "_amount", 4), "_zone", new Vector2(4, 1));
+            B.Set(B.Set(B.Set(spawner, "_minDelay", 0.2f), "_maxDelay", 1f), "_maxStartSpeed", 5f);
             for (int i = 0; i < fans.Length; i += 3)
             {
                 var fan = Solid("Fan", root.transform, fans[i], fans[i + 1], 4, 0.3f);

@@ -96,8 +96,8 @@ public static partial class Content
         for (int i = 0; i < Parts.Length; i++)
         {
             var p = Parts[i];
-            float a = pose[3 + i] * Mathf.Deg2Rad;
-            var axis = (p.up ? new Vector2(-Mathf.Sin(a), Mathf.Cos(a)) : new Vector2(Mathf.Sin(a), -Mathf.Cos(a))) * p.length;
+            float angle = pose[3 + i] * Mathf.Deg2Rad;
+            var axis = (p.up ? new Vector2(-Mathf.Sin(angle), Mathf.Cos(angle)) : new Vector2(Mathf.Sin(angle), -Mathf.Cos(angle))) * p.length;
             var pivot = p.parent == null ? new Vector2(pose[0], pose[1]) : pivots[p.parent] + axes[p.parent] * p.at;
             pivots[p.name] = pivot;
             axes[p.name] = axis;
@@ -106,8 +106,8 @@ public static partial class Content
             t.eulerAngles = new Vector3(0, 0, pose[3 + i]);
         }
         // the arrow ends at the back, where spine1 meets spine2, and points forward
-        float s = pose[4] * Mathf.Deg2Rad;
-        doll.ArrowEnd.position = pivots["spine2"] - new Vector2(Mathf.Cos(s), Mathf.Sin(s)) * 0.16f;
+        float spine2Angle = pose[4] * Mathf.Deg2Rad;
+        doll.ArrowEnd.position = pivots["spine2"] - new Vector2(Mathf.Cos(spine2Angle), Mathf.Sin(spine2Angle)) * 0.16f;
         doll.ArrowEnd.eulerAngles = new Vector3(0, 0, pose[2]);
     }
 

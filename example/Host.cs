@@ -90,7 +90,7 @@ public static class Host
         {
             case "click": Click(Need(rest)); Engine.RunFrames(1); break;
             case "hold": Pointer.Down(Need(rest)); Engine.RunFrames(1); break;
-            case "release": var go = Need(rest); Pointer.Up(go); Engine.RunFrames(1); break;
+            case "release": Pointer.Up(Need(rest)); Engine.RunFrames(1); break;
             case "type":
                 int cut = rest.IndexOf(' ');
                 string target = cut < 0 ? rest : rest.Substring(0, cut);
