@@ -66,8 +66,8 @@ public class EndScreen : MonoBehaviour
         }
         if (vehicle != null)
         {
-            var count = vehicle.GetBrokenPartsCount();
-            _statsTexts.VehicleBreaking.text = scores[ScoreType.VehicleBreak] + " (" + count + " " + Sl.GetValue("NParts", count) + ")";
+            var brokenPartsCount = vehicle.GetBrokenPartsCount();
+            _statsTexts.VehicleBreaking.text = scores[ScoreType.VehicleBreak] + " (" + brokenPartsCount + " " + Sl.GetValue("NParts", brokenPartsCount) + ")";
         }
         else
         {
@@ -105,7 +105,7 @@ public class EndScreen : MonoBehaviour
     IEnumerator ChangeGoal(Goal newGoal)
     {
         yield return new WaitForSeconds(0.75f);
-        var color = _goalText.color;
+        var goalTextColor = _goalText.color;
         Go.to(_goalPanel.transform, 0.5f, new GoTweenConfig().scale(1.25f).setEaseType(GoEaseType.BackOut));
         Go.to(_goalText, 0.5f, new GoTweenConfig().colorProp("color", new Color(0.5f, 0.8f, 0.5f)).setEaseType(GoEaseType.BackOut));
 
@@ -122,7 +122,7 @@ public class EndScreen : MonoBehaviour
             yield return new WaitForSeconds(0.35f);
 
             Go.to(_goalPanel.transform, 0.35f, new GoTweenConfig().scale(1.25f).setEaseType(GoEaseType.ExpoOut));
-            _goalText.color = color;
+            _goalText.color = goalTextColor;
             _goalText.text = newGoal.Description;
             _goalRewardText.Clear(newGoal.Reward);
         }

@@ -210,15 +210,15 @@ public class MessageBox : MonoBehaviour {
 		_inputField.onValueChange.AddListener(text =>
 		{
 			// Отфильтровывание текста в поле ваода по буквам и цифрам и пробелам
-			string lastText = string.Empty;
+			string filteredText = string.Empty;
 			for(int i = 0; i < text.Length; i++)
 			{
 				if(Char.IsLetterOrDigit(text[i]) || text[i] == ' ')
 				{
-					lastText += text[i];
+					filteredText += text[i];
 				}
 			}
-			_inputField.text = lastText;
+			_inputField.text = filteredText;
 		});
 	}
 
