@@ -95,7 +95,7 @@ public class Loading : MonoBehaviour
 
         if (_instance == null)
         {
-            _instance = (Loading)Instantiate(Resources.Load<Loading>("Loading"));
+            _instance = Instantiate(Resources.Load<Loading>("Loading"));
             _instance._canvasGroup = _instance.GetComponent<CanvasGroup>();
             DontDestroyOnLoad(_instance.gameObject);
         }

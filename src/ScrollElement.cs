@@ -116,14 +116,14 @@ public class ScrollElement : MonoBehaviour
 	}
 
 
-	public void Init(IClickPerformable ownerWindow, Sprite image, string name, int price = 0, bool isAvailable = true, bool isEnoughMoney = true)
+	public void Init(IClickPerformable owner, Sprite icon, string name, int price = 0, bool isAvailable = true, bool isEnoughMoney = true)
 	{
-		Owner = ownerWindow;
+		Owner = owner;
 
-		_image.sprite = image;
+		_image.sprite = icon;
 
 		// Without a sprite the icon object is hidden.
-		_image.gameObject.SetActive(image != null);
+		_image.gameObject.SetActive(icon != null);
 
 		Name = name;
 
