@@ -51,7 +51,7 @@ public class LevelsScreen : BaseMenuScreen
 				return;
 
 			MessageBox.Show(string.Format(Sl.GetValue("BuyDialog"), scrollElement.Text),
-				new MessageBoxConfig().SetOkAction(delegate (string inputText)
+				new MessageBoxConfig().SetOkAction(delegate (string s)
 				{
 					// On OK the price is deducted and saved, the entry unlocks, and the bought
 					// status is persisted.
