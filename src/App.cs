@@ -416,40 +416,40 @@ public static class App
 		UnityEngine.Random.seed = 24;
 		int goalsLeftCount = 100;
 		int goalsMade = 0;
-		var sameTypeGoalsList = new List<GoalVariant>();
+		var availableVariants = new List<GoalVariant>();
 		
 		while (goalsLeftCount > 0)
 		{
-			sameTypeGoalsList.Clear();
+			availableVariants.Clear();
 
-			foreach (var vr in goalVariants)
+			foreach (var variant in goalVariants)
 			{
-				if (vr.ApearAfter <= goalsMade)
-					sameTypeGoalsList.Add(vr);
+				if (variant.ApearAfter <= goalsMade)
+					availableVariants.Add(variant);
 			}
 
-			if (sameTypeGoalsList.Count == 0)
-				sameTypeGoalsList.AddRange(goalVariants);
+			if (availableVariants.Count == 0)
+				availableVariants.AddRange(goalVariants);
 
 
-			sameTypeGoalsList.Sort((v1, v2) => UnityEngine.Random.Range(-1, 2));
+			availableVariants.Sort((v1, v2) => UnityEngine.Random.Range(-1, 2));
 
 
-			foreach (var vr in sameTypeGoalsList)
+			foreach (var variant in availableVariants)
 			{
 				goalsMade ++;
-				Goals.Add(vr.GetNextGoal(100 + goalsMade * 10));
-				if (vr.Left == 0)
+				Goals.Add(variant.GetNextGoal(100 + goalsMade * 10));
+				if (variant.Left == 0)
 				{
-					goalVariants.Remove(vr);
+					goalVariants.Remove(variant);
 				}
 			}
 			
 			goalsLeftCount = 0;
 			
-			foreach (var vr in goalVariants)
+			foreach (var variant in goalVariants)
 			{
-				goalsLeftCount += vr.Left;
+				goalsLeftCount += variant.Left;
 			}
 		}
 		

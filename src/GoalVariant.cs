@@ -19,11 +19,11 @@ public class GoalVariant
     public int Left { get; private set; }
 
 
-    public GoalVariant(GoalType type, bool once, string add, int count, Func<int, int> amountFunc, int aperAfter = 0)
+    public GoalVariant(GoalType type, bool once, string additional, int count, Func<int, int> amountFunc, int aperAfter = 0)
     {
         Type = type;
         InOneDismount = once;
-        Additional = add;
+        Additional = additional;
         Count = count;
         Left = Count;
 
