@@ -44,16 +44,16 @@ public class MainMenu : MonoBehaviour
         // 随机种子
         UnityEngine.Random.seed = DateTime.Now.Millisecond;
         // Only the prop at the random index stays active, and all the others are deactivated.
-        int num = UnityEngine.Random.Range(0, _props.Length);
+        int propIndex = UnityEngine.Random.Range(0, _props.Length);
         for (int i = 0; i < _props.Length; i++)
         {
-            _props[i].SetActive(num == i);
+            _props[i].SetActive(propIndex == i);
         }
         
-        TimeScaleDependedAudio[] array = FindObjectsOfType<TimeScaleDependedAudio>();
-        for (int j = 0; j < array.Length; j++)
+        TimeScaleDependedAudio[] audios = FindObjectsOfType<TimeScaleDependedAudio>();
+        for (int j = 0; j < audios.Length; j++)
         {
-            array[j].AudioSource.mute = true;
+            audios[j].AudioSource.mute = true;
         }
     }
 
