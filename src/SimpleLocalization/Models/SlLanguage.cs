@@ -74,7 +74,7 @@ namespace SimpleLocalization.Models
             
             // Every comma separates forms here, so in this overload a form cannot itself contain a
             // comma.
-            string[] xxx = _data[key].Split(',');
+            string[] forms = _data[key].Split(',');
             
             int mod100 = number % 100;
             int mod10 = mod100 % 10;
@@ -82,16 +82,16 @@ namespace SimpleLocalization.Models
             // 112 take form 0, 21 and 101 take form 1, and 3, 22 and 104 take form 2. A count
             // ending in 0 takes form 0, as does any count when only one form exists. A missing
             // third form also falls back to form 0.
-            if (xxx.Length == 1 || 
+            if (forms.Length == 1 || 
                 Mathf.Abs(mod10) == 0 ||
                 (Mathf.Abs(mod100) >= 5 && Mathf.Abs(mod100) < 21))
-                return xxx[0];
-            else if (Mathf.Abs(mod10) == 1 && xxx.Length > 1)
-                return xxx[1];
-            else if (Mathf.Abs(mod10) > 1 && Mathf.Abs(mod10) < 5 & xxx.Length > 2)
-                return xxx[2];
+                return forms[0];
+            else if (Mathf.Abs(mod10) == 1 && forms.Length > 1)
+                return forms[1];
+            else if (Mathf.Abs(mod10) > 1 && Mathf.Abs(mod10) < 5 & forms.Length > 2)
+                return forms[2];
             else
-                return xxx[0];
+                return forms[0];
         }
         
         /// <summary>
