@@ -24,8 +24,7 @@ public class Analytics : MonoBehaviour
  
         // The prefab is loaded by this class's name, and the clone is renamed to match.
         GA =
-            Instantiate(Resources.Load<GoogleAnalyticsV3>(typeof(Analytics).Name))
-            as GoogleAnalyticsV3;
+            Instantiate(Resources.Load<GoogleAnalyticsV3>(typeof(Analytics).Name));
  
         DontDestroyOnLoad(GA.gameObject);
         GA.name = typeof(Analytics).Name;
