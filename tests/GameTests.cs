@@ -50,7 +50,7 @@ public static class GamePlay
     public static bool RunToEnd(Game game, float seconds = 40)
     {
         var end = TestHost.Field<EndScreen>(game, "_endScreen").gameObject;
-        for (float t = 0; t < seconds && !end.activeSelf; t += 0.25f) Engine.RunSeconds(0.25f);
+        for (int i = 0; i < seconds * 60 && !end.activeSelf; i++) Engine.Frame();
         return end.activeSelf;
     }
 }
@@ -242,6 +242,7 @@ public class GameTests
         for (int i = 0; i < 600 && !counted; i++) { Engine.Frame(); counted = count.gameObject.activeSelf && count.text == "3"; }
         Assert.True(counted);
         Assert.True(GamePlay.RunToEnd(game));
+        int flips = game.Doll.TotalFlipCount; // the doll goes on moving: the stats hold the count at the end
         Engine.RunSeconds(1.5f);
         int score = game.ScorePanel.Score, coins = Mathf.RoundToInt(score * 0.03f);
         Assert.Equal(Sl.GetValue(key), count.text);
@@ -249,7 +250,7 @@ public class GameTests
         Assert.Equal(record == 0, ParticlesManager.Get("FireWorks").GetComponent<ParticleSystem>().particleCount > 0);
         Assert.Equal(coins.ToString(), Text("Canvas/EndScreen/Stats/coins"));
         Assert.Equal(100 + coins, App.UserData.Coins.Value);
-        Assert.Equal(game.Doll.TotalFlipCount, int.Parse(Text("Canvas/EndScreen/Stats/flips").Split('(')[1].Split(' ')[0]));
+        Assert.Equal(flips, int.Parse(Text("Canvas/EndScreen/Stats/flips").Split('(')[1].Split(' ')[0]));
         Assert.True(Shown("Canvas/Replay") && Shown("Canvas/EndScreen/Again"));
         Assert.Equal(new object[] { game.Level.Name, score }, new object[] { App.ReplayData.LevelName, App.ReplayData.Score });
         Assert.NotEmpty(App.Replay.Curves);
