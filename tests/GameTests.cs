@@ -50,7 +50,7 @@ public static class GamePlay
     public static bool RunToEnd(Game game, float seconds = 40)
     {
         var end = TestHost.Field<EndScreen>(game, "_endScreen").gameObject;
-        for (int i = 0; i < seconds * 60 && !end.activeSelf; i++) Engine.Frame();
+        for (int i = 0; i < seconds / Engine.FrameTime && !end.activeSelf; i++) Engine.Frame();
         return end.activeSelf;
     }
 }
