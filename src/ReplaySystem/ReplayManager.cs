@@ -558,7 +558,8 @@ namespace ReplaySystem
 
             public override Type BindToType(string assemblyName, string typeName)
             {
-                Type type = _types.Find(t => t.FullName == typeName && t.Assembly.GetName().Name == new AssemblyName(assemblyName).Name);
+                string assembly = new AssemblyName(assemblyName).Name;
+                Type type = _types.Find(t => t.FullName == typeName && t.Assembly.GetName().Name == assembly);
                 if (type == null) throw new SerializationException("A replay file can't hold " + typeName);
                 return type;
             }
